@@ -1,0 +1,63 @@
+using UnityEngine;
+using System.Collections;
+using System;
+
+public class CameraCtrl : MonoBehaviour {
+    
+    public GameObject Player;
+    public float offsetX;
+    public float offsetY;
+    public float offsetZ = -30.0f;
+    public float followSpeed = 1.0f;
+    Vector3 cameraPosition;
+    Transform AT;
+    Vector3 originPos;
+    public static CameraCtrl Instance = null;
+    public bool isShake;
+
+    private void Awake()
+    {
+        Instance = this;
+        isShake = false;
+    }
+
+    // Use this for initialization
+    void Start () {
+        // Player must be assigned in the inspector before Start runs.
+        AT = Player.transform;
+    }
+	
+	// Update is called once per frame
+	void LateUpdate () {
+        cameraPosition.x = AT.position.x + offsetX;
+        cameraPosition.y = AT.position.y + offsetY;
+        cameraPosition.z = AT.position.z + offsetZ;
+
+        // While isShake stays true, a new Shake coroutine starts every frame until one of them
+        // ends and clears the flag.
+        if (isShake)
+            StartCoroutine(Shake(0.09f, 0.2f));
+        else
+            transform.position = Vector3.Lerp(transform.position, cameraPosition, followSpeed);
+    }
+
+    public void CameraShake()
+    {
+        isShake = true;
+    }
+
+    IEnumerator Shake(float _amount, float _duration)
+    {
+        float timer = 0;
+        while (timer <= _duration)
+        {
+            // The shake jitters around the follow target within a radius of 0.09, not around the
+            // camera's last position.
+            transform.localPosition = (Vector3)UnityEngine.Random.insideUnitCircle * _amount + cameraPosition;
+            timer += Time.deltaTime;
+            yield return null;
+        }
+        isShake = false;
+    }
+
+}
