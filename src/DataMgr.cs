@@ -1131,7 +1131,7 @@ public class DataMgr : MonoBehaviour
 
     LobbyUI.Instance.GoldUpdate();
 
-    if (WeaponTab.activeSelf)
+    if (GameObject.FindGameObjectWithTag("UIWeaponTab") != null)
     {
       WeaponSelect.Instance.WeaponBtnInit();
     }

@@ -70,15 +70,15 @@ public class SurvivalMgr : MonoBehaviour
 		if (PlayerPrefs.GetInt("FB_Start_Ranking_First", 0) == 0)
 		{
 			PlayerPrefs.SetInt("FB_Start_Ranking_First", 1);
-			GOS_AppHelper.Instance.FB_LogEvent("Start_Ranking_First");								// Fire Base Event - Picked First
-			GOS_AppHelper.Instance.FA_LogEvent("Start_Ranking_First");
+			TORREREN_AppHelper.Instance.FB_LogEvent("Start_Ranking_First");								// Fire Base Event - Picked First
+			TORREREN_AppHelper.Instance.FA_LogEvent("Start_Ranking_First");
 		}
 
 		// Running total persisted across sessions; e.g. stored 4 logs Count 5.
 		int cnt = PlayerPrefs.GetInt("FB_Start_Ranking", 0) + 1;
 		PlayerPrefs.SetInt("FB_Start_Ranking", cnt);
-		GOS_AppHelper.Instance.FB_LogEvent("Start_Ranking", "Count", cnt);					// Fire Base Event - Picked Count
-		GOS_AppHelper.Instance.FA_LogEvent("Start_Ranking", "Count", cnt);
+		TORREREN_AppHelper.Instance.FB_LogEvent("Start_Ranking", "Count", cnt);					// Fire Base Event - Picked Count
+		TORREREN_AppHelper.Instance.FA_LogEvent("Start_Ranking", "Count", cnt);
 	}
 
 	/// <summary> Function : 게임 오버 UI</summary>

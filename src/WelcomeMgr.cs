@@ -117,8 +117,8 @@ public class WelcomeMgr : MonoBehaviour
 		// Count is incremented and stored before logging, so the first start logs 1.
 		int cnt = DataUserInfoMgr.Instance.Log_Play_Cont_PlayMode + 1;
 		DataUserInfoMgr.Instance.Log_Play_Cont_PlayMode = cnt;
-		GOS_AppHelper.Instance.FB_LogEvent("Start_Stage", "Count", cnt);								// Fire Base Event - Stage Start
-		GOS_AppHelper.Instance.FA_LogEvent("Start_Stage", "Count", cnt);
+		TORREREN_AppHelper.Instance.FB_LogEvent("Start_Stage", "Count", cnt);								// Fire Base Event - Stage Start
+		TORREREN_AppHelper.Instance.FA_LogEvent("Start_Stage", "Count", cnt);
 		SceneManager.LoadSceneAsync("GameScene");
     }
 	#endregion

@@ -1,0 +1,49 @@
+using UnityEngine;
+
+public class TerrainObject : MonoBehaviour {
+
+	// 아이템 속성. TerrainManager.itemObj_ 순서.
+	public enum TerrainAttribute { BOOSTITEM, BOOSTITEM_2 };
+
+	private TerrainAttribute eAttribute_;
+
+	// 배치되어 사용 중.
+	private bool isUse_;
+
+	// 획득했거나 놓친 것으로 처리됨.
+	private bool isCrash_;
+
+	public bool IsUse { get { return isUse_; } }
+
+	public bool IsCrash { get { return isCrash_; } set { isCrash_ = value; } }
+
+	public void InitObject(int _attribute)
+	{
+		eAttribute_ = (TerrainAttribute)_attribute;
+		SpareReturnObject();
+	}
+
+	// 지정한 위치에 표시한다.
+	public void VisibleObject(Vector3 _pos)
+	{
+		transform.localPosition = _pos;
+		isUse_ = true;
+		isCrash_ = false;
+		gameObject.SetActive(true);
+	}
+
+	// 숨기고 풀로 되돌린다.
+	public void SpareReturnObject()
+	{
+		isUse_ = false;
+		gameObject.SetActive(false);
+	}
+
+	private void OnTriggerEnter(Collider _other)
+	{
+		if (isCrash_ || _other.tag != "Player") return;
+		isCrash_ = true;
+		GameUIManager.instance_.ComboCountUp();
+		gameObject.SetActive(false);
+	}
+}

@@ -1,0 +1,194 @@
+// Stand-in for the Unity engine (UnityEngine): Component, Behaviour, MonoBehaviour (lifecycle, coroutines, Invoke), yield instructions. Plain behaviour so the project's scripts run outside Unity.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal bool awoken, live;
+        public GameObject gameObject { get; internal set; }
+        public Transform transform => gameObject.transform;
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
+        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public bool CompareTag(string t) => gameObject.tag == t;
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public Component GetComponent(Type type) => gameObject.GetComponent(type);
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
+        public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, null, options);
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => gameObject.SendMessage(methodName, value, options);
+
+        // Engine hooks for stand-in components: per-frame work after LateUpdate, and becoming enabled/active.
+        protected internal virtual void EngineFrame() { }
+        protected internal virtual void EngineOnEnable() { }
+
+        internal virtual bool enabledSelf => true;
+
+        // The object became active in hierarchy (or the component was added to an active one): Awake, then OnEnable.
+        internal void Wake()
+        {
+            if (!awoken)
+            {
+                if (Engine.deferDepth > 0) { if (!Engine.pendingWake.Contains(this)) Engine.pendingWake.Add(this); return; }
+                awoken = true;
+                Engine.CallLifecycle(this, "Awake");
+            }
+            if (!live && !destroyed && enabledSelf && gameObject.activeInHierarchy)
+            {
+                live = true;
+                Engine.CallLifecycle(this, "OnEnable");
+                EngineOnEnable();
+            }
+        }
+
+        internal virtual void Sleep()
+        {
+            if (!live) return;
+            live = false;
+            Engine.CallLifecycle(this, "OnDisable");
+        }
+    }
+
+    public class Behaviour : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+        internal override bool enabledSelf => m_Enabled;
+        public bool enabled
+        {
+            get => m_Enabled;
+            set
+            {
+                if (m_Enabled == value) return;
+                m_Enabled = value;
+                if (!awoken || destroyed || !gameObject.activeInHierarchy) return;
+                if (value) Wake(); else Sleep();
+            }
+        }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool started;
+        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+        internal readonly List<(string method, double time)> invokes = new List<(string, double)>();
+
+        public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
+        public Coroutine StartCoroutine(string methodName)
+        {
+            var m = Engine.FindMethod(GetType(), methodName, 0);
+            if (m == null) { Engine.Log($"Coroutine '{methodName}' couldn't be started!"); return null; }
+            return StartCoroutine((IEnumerator)m.Invoke(this, null), methodName);
+        }
+        Coroutine StartCoroutine(IEnumerator routine, string methodName)
+        {
+            if (!gameObject.activeInHierarchy)
+            {
+                Engine.Log($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
+                return null;
+            }
+            var co = new Coroutine { owner = this, routine = routine, methodName = methodName };
+            co.stack.Push(routine);
+            coroutines.Add(co);
+            co.Advance();
+            return co;
+        }
+        public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.ToArray()) if (c.routine == routine) c.Stop(); }
+        public void StopCoroutine(string methodName) { foreach (var c in coroutines.ToArray()) if (c.methodName == methodName) c.Stop(); }
+        public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
+        public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) c.Stop(); }
+
+        public void Invoke(string methodName, float time) => invokes.Add((methodName, Engine.time + time));
+        public void CancelInvoke() => invokes.Clear();
+        public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.method == methodName);
+        public bool IsInvoking() => invokes.Count > 0;
+        public bool IsInvoking(string methodName) => invokes.Exists(i => i.method == methodName);
+
+        internal void RunInvokes()
+        {
+            for (int k = 0; k < invokes.Count; k++)
+            {
+                var i = invokes[k];
+                if (Engine.time + 1e-6 < i.time) continue;
+                invokes.RemoveAt(k--);
+                var m = Engine.FindMethod(GetType(), i.method, 0);
+                if (m == null) Engine.Log($"Trying to Invoke method: {GetType().Name}.{i.method} couldn't be called.");
+                else Engine.Guard(() => m.Invoke(this, null));
+                if (destroyed) return;
+            }
+        }
+
+        internal void RunCoroutines()
+        {
+            foreach (var c in coroutines.ToArray())
+                if (!c.done && c.Ready) c.Advance();
+        }
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class WaitForSecondsRealtime : YieldInstruction
+    {
+        internal float seconds;
+        public WaitForSecondsRealtime(float time) { seconds = time; }
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal IEnumerator routine;
+        internal string methodName;
+        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal bool done, realtime;
+        internal int frame;
+        internal double until;
+        internal Coroutine waitFor;
+        readonly List<Coroutine> waiters = new List<Coroutine>();
+
+        internal bool Ready
+        {
+            get
+            {
+                if (waitFor != null) return waitFor.done;
+                if (Time.frameCount <= frame) return false;
+                return (realtime ? Engine.realtime : Engine.time) + 1e-6 >= until;
+            }
+        }
+
+        internal void Stop() { done = true; owner.coroutines.Remove(this); }
+
+        // Runs the routine up to its next wait.
+        internal void Advance()
+        {
+            waitFor = null; until = 0; realtime = false;
+            while (!done && stack.Count > 0)
+            {
+                IEnumerator e = stack.Peek();
+                bool more = false;
+                if (!Engine.Guard(() => more = e.MoveNext())) { Stop(); return; }
+                if (done) return;
+                if (!more) { stack.Pop(); continue; }
+                frame = Time.frameCount;
+                switch (e.Current)
+                {
+                    case WaitForSeconds w: until = Engine.time + w.seconds; return;
+                    case WaitForSecondsRealtime r: until = Engine.realtime + r.seconds; realtime = true; return;
+                    case IEnumerator inner: stack.Push(inner); continue;
+                    case Coroutine c: if (c.done) continue; waitFor = c; c.waiters.Add(this); return;
+                    default: return;
+                }
+            }
+            Stop();
+            // a routine waiting on this one goes on at once, as in Unity
+            foreach (Coroutine w in waiters) if (!w.done && w.waitFor == this) w.Advance();
+        }
+    }
+}

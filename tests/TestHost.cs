@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts the host on a fresh data folder, as a new user, and reads what it printed.
+public abstract class HostTest
+{
+    protected readonly List<string> Log = new List<string>();
+    protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "zombie-test-" + Guid.NewGuid().ToString("N"));
+
+    protected void Start(string scene)
+    {
+        Engine.Log = s => Log.Add(s);
+        Host.Start(DataDir, scene);
+    }
+
+    protected void Run(params string[] lines) { foreach (string l in lines) Host.Execute(l); }
+
+    protected static GameObject Find(string spec) { return Host.Find(spec); }
+}
