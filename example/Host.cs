@@ -35,7 +35,8 @@ public static class Host
             case "frames": Engine.Step(int.Parse(w[1])); break;
             case "load": Engine.LoadScene(w[1]); break;
             case "send":
-                if (w.Length > 3) Find(w[1]).SendMessage(w[2], Arg(string.Join(" ", w.Skip(3))));
+                if (w.Length > 4) Call(Find(w[1]), w[2], w.Skip(3).Select(Arg).ToArray());
+                else if (w.Length > 3) Find(w[1]).SendMessage(w[2], Arg(w[3]));
                 else Find(w[1]).SendMessage(w[2]);
                 break;
             case "contact": Engine.Contact(Find(w[1]), Find(w[2]), w.Length > 3 ? w[3] : "enter"); break;
@@ -51,6 +52,21 @@ public static class Host
         if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) return i;
         if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) return f;
         return s;
+    }
+
+    // 인자가 여럿인 호출 (버튼에 연결된 다른 스크립트가 하는 것처럼): 그 이름과 인자 수의 메서드
+    static void Call(GameObject go, string method, object[] args)
+    {
+        foreach (Component c in go.GetComponents<Component>())
+        {
+            MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+            if (m == null) continue;
+            ParameterInfo[] ps = m.GetParameters();
+            m.Invoke(c, args.Select((a, i) => Convert.ChangeType(a, ps[i].ParameterType, CultureInfo.InvariantCulture)).ToArray());
+            return;
+        }
+        throw new ArgumentException(go.name + " has no " + method + " with " + args.Length + " arguments");
     }
 
     // NAME, Parent/Child 경로, NAME#k (k번째); 비활성 오브젝트도 찾는다

@@ -207,11 +207,11 @@ public class Achieve_Item : MonoBehaviour
             DataMgr.Instance.SetAchivement(int.Parse(AcheiveIdData), int.Parse(GroupData), RewardCoinData);
 
             LobbyUI.Instance.GoldUpdate();
-            // Re-initialising moves the row on to the next unclaimed level of the group.
-            AchieveItemInit();
-
             TORREREN_AppHelper.Instance.FB_LogEvent("Click_achievement_reward", "AchievementID", AcheiveIdData);
             TORREREN_AppHelper.Instance.FA_LogEvent("Click_achievement_reward", "AchievementID", AcheiveIdData);
+
+            // Re-initialising moves the row on to the next unclaimed level of the group.
+            AchieveItemInit();
         }
     }
 }

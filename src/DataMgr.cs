@@ -1060,7 +1060,7 @@ public class DataMgr : MonoBehaviour
     PlayerSelect.Instance.SkinWeaponImgChange(int.Parse(arr_split[4]));
     PlayerSelect.Instance.SkinInfo(PlayerSelect.Instance.GetIndex_NowPlayer());
 
-    if (GameObject.FindGameObjectWithTag("UIWeaponTab").activeSelf)
+    if (GameObject.FindGameObjectWithTag("UIWeaponTab") != null)
     {
       Debug.Log("asdfdfsaa");
       WeaponSelect.Instance.WeaponCheck(int.Parse(arr_split[4]));

@@ -94,8 +94,7 @@ public class EnemyMgr : MonoBehaviour
             wave_count[i] = 0;
         }
 
-        // Wave logic assumes exactly 8 wave slots, and setWave sums wave_count for types 0 to 7,
-        // so at least 8 zombie types are expected.
+        // Wave logic assumes exactly 8 wave slots.
         for (int i=0; i < 8; i++){
             isWaveRespawn[i] = false;
         }
@@ -372,7 +371,9 @@ public class EnemyMgr : MonoBehaviour
             
         }
 
-        EnemyWaveTotalCnt = (wave_count[0] + wave_count[1] + wave_count[2] + wave_count[3] + wave_count[4] + wave_count[5] + wave_count[6] + wave_count[7]);
+        // Sums every zombie type (types 8 and 9 were left out, so the next wave started before they died).
+        EnemyWaveTotalCnt = 0;
+        for (int i = 0; i < EnemyTypeCnt; i++) EnemyWaveTotalCnt += wave_count[i];
     }
 
     public void ZombieDeath()

@@ -174,8 +174,7 @@ public class SurvivalPlayerItemUI : MonoBehaviour
 		LobbyTouch.SetActive(false);
 		PauseTouch.SetActive(false);
 		PausePopup.SetActive(false);
-		// Time scale is not reset here; the lobby scene is left to run at whatever scale is
-		// current.
+		Time.timeScale = 1.0f;
 		DataMgr.Instance.ShowInterstitialBannerAds(false);
 		SurvivalMgr.Instance.Lobby();
 	}

@@ -44,6 +44,8 @@ public class TerrainObject : MonoBehaviour {
 		if (isCrash_ || _other.tag != "Player") return;
 		isCrash_ = true;
 		GameUIManager.instance_.ComboCountUp();
+		// 노트를 맞히면 아래 배경이 비트에 맞춰 뛴다.
+		TerrainManager.instance_.BackgroundBitAnimation();
 		gameObject.SetActive(false);
 	}
 }
