@@ -12,8 +12,6 @@ using UnityEngine;
 
 public static class Host
 {
-    public static readonly string[] SceneNames = { "WelcomeScene", "LobbyScene", "GameScene", "SurvivalScene", "RunnerScene" };
-
     // 새 세션: 엔진을 비우고 씬 빌더를 등록한 뒤 첫 씬을 연다
     public static void Start(string dataDir, string scene)
     {

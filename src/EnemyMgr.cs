@@ -371,7 +371,6 @@ public class EnemyMgr : MonoBehaviour
             
         }
 
-        // Sums every zombie type (types 8 and 9 were left out, so the next wave started before they died).
         EnemyWaveTotalCnt = 0;
         for (int i = 0; i < EnemyTypeCnt; i++) EnemyWaveTotalCnt += wave_count[i];
     }

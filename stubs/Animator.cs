@@ -26,7 +26,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name) { LastTrigger = name; Begin(name); }
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { State = stateName; Begin(stateName); }
         public void Rebind() { RebindCount++; running.Clear(); bools.Clear(); Begin(null); }
 

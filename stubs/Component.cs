@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): Component, Behaviour, MonoBehaviour (lifecycle, coroutines, Invoke), yield instructions. Plain behaviour so the project's scripts run outside Unity.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -11,15 +10,10 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public string tag => gameObject.tag;
         public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => gameObject.SendMessage(methodName, value, options);
 
         // Engine hooks for stand-in components: per-frame work after LateUpdate, and becoming enabled/active.
         protected internal virtual void EngineFrame() { }
@@ -75,36 +69,30 @@ namespace UnityEngine
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal readonly List<(string method, double time)> invokes = new List<(string, double)>();
 
-        public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
         public Coroutine StartCoroutine(string methodName)
         {
             var m = Engine.FindMethod(GetType(), methodName, 0);
             if (m == null) { Engine.Log($"Coroutine '{methodName}' couldn't be started!"); return null; }
-            return StartCoroutine((IEnumerator)m.Invoke(this, null), methodName);
+            return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
-        Coroutine StartCoroutine(IEnumerator routine, string methodName)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!gameObject.activeInHierarchy)
             {
                 Engine.Log($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = this, routine = routine, methodName = methodName };
+            var co = new Coroutine { owner = this, routine = routine };
             co.stack.Push(routine);
             coroutines.Add(co);
             co.Advance();
             return co;
         }
         public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.ToArray()) if (c.routine == routine) c.Stop(); }
-        public void StopCoroutine(string methodName) { foreach (var c in coroutines.ToArray()) if (c.methodName == methodName) c.Stop(); }
-        public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) c.Stop(); }
 
         public void Invoke(string methodName, float time) => invokes.Add((methodName, Engine.time + time));
-        public void CancelInvoke() => invokes.Clear();
         public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.method == methodName);
-        public bool IsInvoking() => invokes.Count > 0;
-        public bool IsInvoking(string methodName) => invokes.Exists(i => i.method == methodName);
 
         internal void RunInvokes()
         {
@@ -135,19 +123,12 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal float seconds;
-        public WaitForSecondsRealtime(float time) { seconds = time; }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal bool done, realtime;
+        internal bool done;
         internal int frame;
         internal double until;
         internal Coroutine waitFor;
@@ -159,7 +140,7 @@ namespace UnityEngine
             {
                 if (waitFor != null) return waitFor.done;
                 if (Time.frameCount <= frame) return false;
-                return (realtime ? Engine.realtime : Engine.time) + 1e-6 >= until;
+                return Engine.time + 1e-6 >= until;
             }
         }
 
@@ -168,7 +149,7 @@ namespace UnityEngine
         // Runs the routine up to its next wait.
         internal void Advance()
         {
-            waitFor = null; until = 0; realtime = false;
+            waitFor = null; until = 0;
             while (!done && stack.Count > 0)
             {
                 IEnumerator e = stack.Peek();
@@ -180,7 +161,6 @@ namespace UnityEngine
                 switch (e.Current)
                 {
                     case WaitForSeconds w: until = Engine.time + w.seconds; return;
-                    case WaitForSecondsRealtime r: until = Engine.realtime + r.seconds; realtime = true; return;
                     case IEnumerator inner: stack.Push(inner); continue;
                     case Coroutine c: if (c.done) continue; waitFor = c; c.waiters.Add(this); return;
                     default: return;

@@ -17,7 +17,7 @@ namespace UnityEngine
         static readonly List<(Object obj, double time)> pendingDestroy = new List<(Object, double)>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
-        internal static string activeScene = "", pendingScene;
+        internal static string pendingScene;
         internal static int deferDepth;
         internal static double time, realtime;
 
@@ -31,7 +31,7 @@ namespace UnityEngine
             foreach (Component c in components) c.destroyed = true;
             objects.Clear(); components.Clear(); pendingWake.Clear(); pendingDestroy.Clear();
             scenes.Clear(); prefabs.Clear();
-            activeScene = ""; pendingScene = null; deferDepth = 0;
+            pendingScene = null; deferDepth = 0;
             time = realtime = 0; Time.frameCount = 0; Time.timeScale = 1; Time.deltaTime = 1f / 60f;
             Input.Clear();
             Directory.CreateDirectory(persistentDataPath);
@@ -51,7 +51,6 @@ namespace UnityEngine
             }
             foreach (GameObject go in objects.ToArray())
                 if (!go.destroyed && !go.isPrefab && go.transform.parent == null && !go.dontDestroy) DestroyNow(go);
-            activeScene = name;
             Deferred(build);
             Log($"[scene] {name} loaded");
         }
@@ -66,18 +65,15 @@ namespace UnityEngine
         static void MarkPrefab(Transform t) { t.gameObject.isPrefab = true; foreach (Transform c in t.children) MarkPrefab(c); }
 
         public static void KeyUp(KeyCode k) => Input.Frame(0).keysUp.Add(k);
-        public static void MouseButton(int button, bool down) => (down ? Input.Frame(0).mouseDown : Input.Frame(0).mouseUp).Add(button);
         /// A touch that begins at the screen centre next frame and moves (dx, dy) the frame after (mirrored on mouse button 0).
         public static void Touch(float dx, float dy)
         {
             var c = new Vector2(Screen.width / 2f, Screen.height / 2f);
             Input.Frame(0).touches.Add(new Touch { position = c, phase = TouchPhase.Began });
             Input.Frame(0).mouseDown.Add(0);
-            Input.Frame(0).mouse = c;
             var d = new Vector2(dx, dy);
-            Input.Frame(1).touches.Add(new Touch { position = c + d, deltaPosition = d, phase = TouchPhase.Moved });
+            Input.Frame(1).touches.Add(new Touch { position = c + d, phase = TouchPhase.Moved });
             Input.Frame(1).mouseUp.Add(0);
-            Input.Frame(1).mouse = c + d;
         }
 
         public static void Step(int frames = 1) { for (int i = 0; i < frames; i++) Frame(); }

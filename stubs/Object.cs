@@ -46,13 +46,11 @@ namespace UnityEngine
             return null;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => Clone(original, null, false, null, default);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, false, null, default);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Clone(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Clone(original, parent, true, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object => Clone(original, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent);
 
         // Clones the GameObject tree: new components (constructors run), serialized fields copied, references into the tree remapped.
-        static T Clone<T>(T original, Transform parent, bool worldStays, Vector3? pos, Quaternion rot) where T : Object
+        static T Clone<T>(T original, Transform parent) where T : Object
         {
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
             if (src == null) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -64,8 +62,7 @@ namespace UnityEngine
                 copy.name = src.name + "(Clone)";
                 foreach (var pair in map)
                     if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
-                if (parent != null) copy.transform.SetParent(parent, worldStays);
-                if (pos.HasValue) { copy.transform.position = pos.Value; copy.transform.rotation = rot; }
+                if (parent != null) copy.transform.SetParent(parent, false);
                 Engine.Refresh(copy);
             });
             return original is GameObject ? copy as T : (T)map[original];
@@ -76,7 +73,7 @@ namespace UnityEngine
             var go = new GameObject(src.name, src.transform.GetType());
             go.live = false;
             map[src] = go;
-            go.tag = src.tag; go.layer = src.layer; go.activeSelf = src.activeSelf;
+            go.tag = src.tag; go.activeSelf = src.activeSelf;
             Transform s = src.transform, d = go.transform;
             map[s] = d;
             d.CopyFrom(s);

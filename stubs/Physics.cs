@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         public Collider2D collider { get; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
         public Collision2D(Collider2D other) { collider = other; }
     }
 
@@ -24,7 +23,6 @@ namespace UnityEngine
     {
         public Collider collider { get; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
         public Collision(Collider other) { collider = other; }
     }
 

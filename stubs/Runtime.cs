@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime => 1f / 60f;
         public static float timeScale { get; set; } = 1f;
         public static float realtimeSinceStartup => (float)Engine.realtime;
-        public static float unscaledTime => (float)Engine.realtime;
         public static int frameCount { get; internal set; }
     }
 
@@ -25,7 +24,6 @@ namespace UnityEngine
     public struct Touch
     {
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
@@ -36,7 +34,6 @@ namespace UnityEngine
             public readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
             public readonly HashSet<int> mouseDown = new HashSet<int>(), mouseUp = new HashSet<int>();
             public readonly List<Touch> touches = new List<Touch>();
-            public Vector2? mouse;
         }
         static readonly List<InputFrame> queue = new List<InputFrame>();
         static InputFrame cur = new InputFrame();
@@ -51,17 +48,14 @@ namespace UnityEngine
         {
             cur = queue.Count > 0 ? queue[0] : new InputFrame();
             if (queue.Count > 0) queue.RemoveAt(0);
-            if (cur.mouse.HasValue) mousePosition = cur.mouse.Value;
         }
         internal static void EndFrame() => cur = new InputFrame();
-        internal static void Clear() { queue.Clear(); cur = new InputFrame(); mousePosition = Vector3.zero; }
+        internal static void Clear() { queue.Clear(); cur = new InputFrame(); }
 
         public static bool multiTouchEnabled { get; set; } = true;
-        public static Vector3 mousePosition { get; private set; }
         public static bool GetKeyUp(KeyCode key) => cur.keysUp.Contains(key);
         public static bool GetMouseButtonDown(int button) => cur.mouseDown.Contains(button);
         public static bool GetMouseButtonUp(int button) => cur.mouseUp.Contains(button);
-        public static int touchCount => cur.touches.Count;
         public static Touch[] touches => cur.touches.ToArray();
     }
 
@@ -173,24 +167,15 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         // Both load at the end of the current frame.
         public static void LoadScene(string sceneName) => Engine.pendingScene = sceneName;
         public static AsyncOperation LoadSceneAsync(string sceneName) { Engine.pendingScene = sceneName; return new AsyncOperation(); }
-        public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
     }
 }
 
 namespace UnityEngine
 {
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone => false;
-    }
+    public class AsyncOperation : YieldInstruction { }
 }

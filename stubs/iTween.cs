@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum LoopType { none, loop, pingPong }
+    public enum LoopType { none, loop }
 
     Vector3 amount;
     float time = 1f, elapsed;
@@ -32,8 +32,7 @@ public class iTween : MonoBehaviour
     {
         if (loopType == LoopType.none && elapsed >= time) return;
         float dt = loopType == LoopType.none ? Mathf.Min(Time.deltaTime, time - elapsed) : Time.deltaTime;
-        float dir = loopType == LoopType.pingPong && (int)(elapsed / time) % 2 == 1 ? -1 : 1;
         elapsed += dt;
-        transform.Rotate(amount * (360f * dir * dt / time), Space.Self);
+        transform.Rotate(amount * (360f * dt / time), Space.Self);
     }
 }

@@ -96,14 +96,13 @@ public class LobbyTests : HostTest
         NoErrors();
     }
 
-    // ShowRewardAds(type, value) takes two arguments: no host send reaches it, so tests call it
     [Fact]
     public void RewardAd_Weapon_UnlocksThatWeapon()
     {
         Lobby();
         Run("send WeaponTabBtn OnClick");
         Assert.True(On("Weapon4/LockObj"));
-        DataMgr.Instance.ShowRewardAds("weapon", 5);
+        Run("send DataMgr ShowRewardAds weapon 5");
         Assert.Equal(1, U.UserWeaponList["5"]);
         Assert.True(!On("Weapon4/LockObj") && On("Weapon4/UseObj") && !On("Weapon0/UseObj"));
         Assert.Equal(1, PlayerPrefs.GetInt("UserAchivementTypeCount_10_5"));
@@ -115,7 +114,7 @@ public class LobbyTests : HostTest
     public void RewardAd_Magnet_SetsMagnet()
     {
         Lobby();
-        DataMgr.Instance.ShowRewardAds("magnet", 0);
+        Run("send DataMgr ShowRewardAds magnet 0");
         Assert.True(U.UserMagnet == 1 && On("LobbyUI/MagnetItem"));
     }
 
@@ -123,7 +122,7 @@ public class LobbyTests : HostTest
     public void RewardAd_Character_UnlocksSkin()
     {
         Lobby();
-        DataMgr.Instance.ShowRewardAds("character", 16);
+        Run("send DataMgr ShowRewardAds character 16");
         Assert.True(U.UserSkinList["16"] == 1 && !On("Skin16/Lock"));
         Assert.Equal(1, PlayerPrefs.GetInt("UserAchivementTypeCount_7_16"));
         NoErrors();
@@ -135,7 +134,7 @@ public class LobbyTests : HostTest
         Lobby();
         U.UpgradeGuideWeapon = 1;
         Run("send WeaponTabBtn OnClick");
-        DataMgr.Instance.ShowRewardAds("weapon_upgrade", 1);
+        Run("send DataMgr ShowRewardAds weapon_upgrade 1");
         Assert.Equal((2, "Lv.2", -1), (U.UserWeaponUpgradeList["1"], Txt("Weapon0/GradeTxt"), U.UpgradeGuideWeapon));
         NoErrors();
     }
@@ -144,7 +143,7 @@ public class LobbyTests : HostTest
     public void RewardAd_Special_PlaysOfferedLoadoutOnce()
     {
         Lobby();
-        DataMgr.Instance.ShowRewardAds("special", 0);
+        Run("send DataMgr ShowRewardAds special 0");
         Assert.True(U.isUserSpecial);
         Assert.Equal((16, 17, 0, 1), (U.UserSkin, U.UserWeaponId, U.UserUseSkin, U.UserUseWeaponId));
         Assert.Equal((1, 1), (U.UserMagnet, DataMgr.Instance.DayState));
