@@ -124,12 +124,21 @@ public static class Host
 
     public static void Set(object target, string field, object value)
     {
+        FieldInfo f = Field(target, field) ?? throw new ArgumentException(target.GetType().Name + " has no field " + field);
+        f.SetValue(target, value);
+    }
+
+    // 필드 값 (그런 필드가 없으면 null)
+    public static object Get(object target, string field) { return Field(target, field)?.GetValue(target); }
+
+    static FieldInfo Field(object target, string field)
+    {
         for (Type t = target.GetType(); t != null; t = t.BaseType)
         {
             FieldInfo f = t.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
+            if (f != null) return f;
         }
-        throw new ArgumentException(target.GetType().Name + " has no field " + field);
+        return null;
     }
 
     // 비어 있는 public/[SerializeField] 필드를 필드 이름의 새 자식 오브젝트로 채운다; 배열은 lengths로 길이를 준다

@@ -37,7 +37,7 @@ public class GameManager : MonoBehaviour {
 		characterObj_.InitBoat();
 		TerrainManager.instance_.ResetTerrain(true);
 		characterObj_.IsPlaying = true;
-		musicPlayName_ = SoundManager.s_Inst.PlaySound("Sound/" + SelectMusicName);
+		musicPlayName_ = SoundManager.s_Inst.PlaySound("Sounds/" + SelectMusicName);
 		CurrentState(GAME_STATE.PLAYING);
 	}
 

@@ -10,10 +10,6 @@ public class GameUIManager : MonoBehaviour {
 	[SerializeField]
 	private Text comboText_;
 
-	// 부스트 개수 텍스트.
-	[SerializeField]
-	private Text boostText_;
-
 	private int comboCount_;
 	private int boostCount_;
 
@@ -25,7 +21,6 @@ public class GameUIManager : MonoBehaviour {
 	private void Start()
 	{
 		DisableCombo();
-		boostText_.text = boostCount_.ToString();
 	}
 
 	// 아이템 획득: 콤보와 부스트 개수가 하나씩 오른다.
@@ -33,7 +28,6 @@ public class GameUIManager : MonoBehaviour {
 	{
 		comboCount_++;
 		boostCount_++;
-		boostText_.text = boostCount_.ToString();
 		comboText_.text = comboCount_ + " COMBO";
 		comboText_.gameObject.SetActive(true);
 		comboText_.GetComponent<Animator>().SetTrigger("Combo");
@@ -56,7 +50,6 @@ public class GameUIManager : MonoBehaviour {
 	{
 		int boost = boostCount_;
 		boostCount_ = 0;
-		boostText_.text = boostCount_.ToString();
 		return boost;
 	}
 }

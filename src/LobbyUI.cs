@@ -61,7 +61,7 @@ public class LobbyUI : MonoBehaviour
     }
 
     // "#,###" 은 0 을 빈 문자열로 출력하므로 0 은 따로 처리
-    private string MoneyText(int value)
+    public static string MoneyText(int value)
     {
         if (value == 0)
             return "0";

@@ -66,24 +66,14 @@ public class PlayerItemUI : MonoBehaviour
 		UpdateBombUICount();
 	}
 
-	// "#,###" prints nothing for 0, so 0 is written out.
-	private string CryptNumber(int value)
-	{
-		if (value == 0)
-			return "0";
-		AppDefine.Crypt_Int num = new AppDefine.Crypt_Int();
-		num.Number = value;
-		return string.Format("{0:#,###}", num.Number);
-	}
-
 	public void CoinTxtUpdate()
 	{
-		UserCoinTxt.text = CryptNumber(DataUserInfoMgr.Instance.UserCoin);
+		UserCoinTxt.text = LobbyUI.MoneyText(DataUserInfoMgr.Instance.UserCoin);
 	}
 
 	public void GemTxtUpdate()
 	{
-		UserGemTxt.text = CryptNumber(DataUserInfoMgr.Instance.UserGem);
+		UserGemTxt.text = LobbyUI.MoneyText(DataUserInfoMgr.Instance.UserGem);
 	}
 
 	public void BombFire()

@@ -16,12 +16,11 @@ public class SoundManager : MonoBehaviour {
 	}
 
 	// 새 SoundPlayer로 재생하고 그 이름을 돌려준다.
-	public string PlaySound(string _clipName, bool _bLoop = false)
+	public string PlaySound(string _clipName)
 	{
 		GameObject obj = new GameObject(_clipName.Substring(_clipName.LastIndexOf('/') + 1) + "_" + (_iPlayIndex++));
 		SoundPlayer player = obj.AddComponent<SoundPlayer>();
 		player._TargetClip = Resources.Load<AudioClip>(_clipName);
-		player._bLoop = _bLoop;
 		_mapPlayingList.Add(obj.name, player);
 		return obj.name;
 	}

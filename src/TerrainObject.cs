@@ -5,8 +5,6 @@ public class TerrainObject : MonoBehaviour {
 	// 아이템 속성. TerrainManager.itemObj_ 순서.
 	public enum TerrainAttribute { BOOSTITEM, BOOSTITEM_2 };
 
-	private TerrainAttribute eAttribute_;
-
 	// 배치되어 사용 중.
 	private bool isUse_;
 
@@ -19,7 +17,6 @@ public class TerrainObject : MonoBehaviour {
 
 	public void InitObject(int _attribute)
 	{
-		eAttribute_ = (TerrainAttribute)_attribute;
 		SpareReturnObject();
 	}
 

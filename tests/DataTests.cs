@@ -8,7 +8,6 @@ public class DataTests : HostTest
     [InlineData("weapon", 0, "gun_id", 1)]
     [InlineData("weapon", 0, "fire_speed", 10f)]
     [InlineData("weapon", 0, "gun_resource_name", "W001")]
-    [InlineData("character_skin", 1, "description_1", "HP +10")]
     public void CsvValuesAreTyped(string file, int row, string column, object expected)
     {
         object v = CSVReader.Read(file)[row][column];

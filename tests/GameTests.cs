@@ -5,10 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 // Story mode (GameScene): entered from the welcome screen's start button, as a new user or one saved at a later day.
-public class GameTests : HostTest, System.IDisposable
+public class GameTests : HostTest
 {
-    public void Dispose() { Assert.DoesNotContain(Log, l => l.Contains("Exception")); }
-
     // 시작 버튼 → 인트로 끝 (setup: 저장된 유저 상태)
     void Play(int day = 1, System.Action setup = null)
     {
@@ -63,7 +61,11 @@ public class GameTests : HostTest, System.IDisposable
         Assert.Equal(2, KillWave());
         Run("frames 150");
         Assert.Equal(4, Alive(0).Count);  // wave 2 after wave 1 is dead
-        Assert.Equal(4, KillWave());
+        KillTo(3);
+        Run("frames 200");
+        Assert.Equal("6/7", Txt("ZombieGauge/ZombieGaugeTxt"));
+        Assert.False(Find("StageClear").activeSelf);  // not before the last kill
+        Assert.Equal(1, KillWave());
         Assert.Equal("7/7", Txt("ZombieGauge/ZombieGaugeTxt"));
         Assert.Equal(7, PlayerPrefs.GetInt("UserZombieKillCnt"));
         Run("frames 125");
@@ -230,6 +232,31 @@ public class GameTests : HostTest, System.IDisposable
     }
 
     [Fact]
+    public void AmmoItemAddsABombToTheHud()
+    {
+        Play();
+        ItemHP item = Find("ItemMgr").GetComponent<ItemMgr>().HP[0];
+        item.itemID = 1;
+        item.gameObject.SetActive(true);
+        Run("contact " + Ref(item.gameObject) + " Player");
+        Assert.Equal((4, "4"), (DataUserInfoMgr.Instance.UserSubWeaponCntList["1"], Txt("PlayerItemUI/Txt_BombCnt")));
+        Assert.False(item.gameObject.activeSelf);
+    }
+
+    // 폭탄 버튼: 서브웨폰 1은 타겟이 있을 때만 발사
+    [Fact]
+    public void BombButtonFiresAtTheTargetOnly()
+    {
+        Play();
+        Run("send PlayerItemUI BombFire");
+        Assert.False(Find("Bomb").activeSelf);
+        for (int i = 0; i < 600 && PlayerFire.Instance.TargetEnemy == null; i++) Run("frames 1");
+        Run("send PlayerItemUI BombFire");
+        Assert.Equal((2, "2"), (DataUserInfoMgr.Instance.UserSubWeaponCntList["1"], Txt("PlayerItemUI/Txt_BombCnt")));
+        Assert.Equal(PlayerFire.Instance.TargetEnemy.transform.position, Find("Bomb").transform.position);
+    }
+
+    [Fact]
     public void EscapePausesAndResumes()
     {
         Play();
@@ -309,19 +336,6 @@ public class GameTests : HostTest, System.IDisposable
         KillTo(3);
         Run("frames 150");
         Assert.Equal(2, Alive(1).Count);
-    }
-
-    [Fact]
-    public void StageClearsOnlyAfterTheLastKill()
-    {
-        Play();
-        Assert.Equal(6, KillTo(6));
-        Run("frames 200");
-        Assert.Equal("6/7", Txt("ZombieGauge/ZombieGaugeTxt"));
-        Assert.False(Find("StageClear").activeSelf);
-        KillTo(1);
-        Run("frames 125");
-        Assert.True(Find("StageClear").activeSelf);
     }
 
     [Theory]

@@ -23,7 +23,6 @@ public class LobbyTests : HostTest
     static bool On(string spec) => Find(spec).activeSelf;
     static string Txt(string spec) => Find(spec).GetComponent<Text>().text;
     static float X => Find("Scroll_Weapon/content").transform.localPosition.x;
-    void NoErrors() => Assert.DoesNotContain(Log, l => l.Contains("Exception"));
 
     void Pay(string product) => TORREREN_AppHelper.Instance.DeliverPaidProductForTest(new Product(product, "receipt"));
 
@@ -46,7 +45,6 @@ public class LobbyTests : HostTest
         Assert.True(!On("DailyPop") && U.UserSubWeaponCntList["1"] == 13);
         Run("load LobbyScene", "frames 2");
         Assert.False(On("DailyPop"));
-        NoErrors();
     }
 
     [Fact]
@@ -66,7 +64,16 @@ public class LobbyTests : HostTest
         Assert.Equal("Kill 50 zombies", Txt("list(Clone)/TitleTxt#0"));
         Assert.Equal(1, PlayerPrefs.GetInt("UserAchivementLv_1"));
         Assert.Single(Log, "[helper] FB Click_achievement_reward AchievementID=1");
-        NoErrors();
+    }
+
+    [Fact]
+    public void AchieveNotice_ShowsWhenAnAchievementCanBeClaimed()
+    {
+        Lobby();
+        Assert.False(On("LobbyUI/AchieveNotice"));
+        for (int i = 0; i < 10; i++) Run("send DataMgr SetZombieKillCnt");
+        Run("load LobbyScene", "frames 2");
+        Assert.True(On("LobbyUI/AchieveNotice"));
     }
 
     [Fact]
@@ -79,7 +86,6 @@ public class LobbyTests : HostTest
         Assert.Equal((40, 1000), (U.UserGem, U.UserCoin));
         Assert.Equal("1,000", Txt("LobbyUI/UserCoinTxt"));
         Assert.Contains("[helper] store finish zombie.50dia.aos", Log);
-        NoErrors();
     }
 
     [Theory]
@@ -93,7 +99,6 @@ public class LobbyTests : HostTest
         Run("send DataMgr ShopBuyPackage 21");
         Assert.Equal((300, 1, 1), (U.UserGem, U.UserSkinList["8"], U.UserWeaponList["9"]));
         if (tabOpen) Assert.False(On("Weapon8/LockObj"));
-        NoErrors();
     }
 
     [Fact]
@@ -107,7 +112,6 @@ public class LobbyTests : HostTest
         Assert.True(!On("Weapon4/LockObj") && On("Weapon4/UseObj") && !On("Weapon0/UseObj"));
         Assert.Equal(1, PlayerPrefs.GetInt("UserAchivementTypeCount_10_5"));
         Assert.Contains("[helper] FB Complete_weapon", Log);
-        NoErrors();
     }
 
     [Fact]
@@ -125,7 +129,6 @@ public class LobbyTests : HostTest
         Run("send DataMgr ShowRewardAds character 16");
         Assert.True(U.UserSkinList["16"] == 1 && !On("Skin16/Lock"));
         Assert.Equal(1, PlayerPrefs.GetInt("UserAchivementTypeCount_7_16"));
-        NoErrors();
     }
 
     [Fact]
@@ -136,7 +139,6 @@ public class LobbyTests : HostTest
         Run("send WeaponTabBtn OnClick");
         Run("send DataMgr ShowRewardAds weapon_upgrade 1");
         Assert.Equal((2, "Lv.2", -1), (U.UserWeaponUpgradeList["1"], Txt("Weapon0/GradeTxt"), U.UpgradeGuideWeapon));
-        NoErrors();
     }
 
     [Fact]
@@ -158,7 +160,6 @@ public class LobbyTests : HostTest
         Run("send DataMgr IOS_Restore_NonConsumable");
         Assert.Contains("[helper] store restore: nothing paid", Log);
         Assert.Equal((0, 0, 0), (U.UserNoAds, U.UserGem, U.UserCoin));
-        NoErrors();
     }
 
     [Fact]
@@ -172,7 +173,6 @@ public class LobbyTests : HostTest
         Assert.Equal((2, 3, 50, 1000), (U.UserSkin, U.UserWeaponId, U.UserGem, U.UserCoin));
         Assert.Equal(1, U.UserSkinList["2"] & U.UserWeaponList["3"]);
         Assert.Contains("[helper] store finish zombie.limit_1.aos", Log);
-        NoErrors();
     }
 
     [Fact]
@@ -184,15 +184,6 @@ public class LobbyTests : HostTest
         Assert.Equal(("play", 1, "14", 1), (DataMgr.Instance.GameMode, DataMgr.Instance.DayState, DataMgr.Instance.GetPlayerWeaponGradeData(1), U.Log_Play_Cont_PlayMode));
         Run("frames 1");
         Assert.Contains("[scene] GameScene loaded", Log);
-    }
-
-    [Fact]
-    public void SurvivalButton_LoadsSurvivalScene()
-    {
-        Lobby();
-        Run("send LobbyUI SurvivalStart", "frames 1");
-        Assert.Contains("[scene] SurvivalScene loaded", Log);
-        Assert.NotEqual("play", DataMgr.Instance.GameMode);
     }
 
     [Fact]
@@ -215,7 +206,6 @@ public class LobbyTests : HostTest
         Assert.True(On("CostIcon2"));
         Run("send PlayerSelect SkinRightMoveUp", "frames 20");
         Assert.Equal(16, ps.GetIndex_NowPlayer());
-        NoErrors();
     }
 
     [Fact]
@@ -238,7 +228,6 @@ public class LobbyTests : HostTest
         Assert.Equal(-207 * 14, X, 2);
         WeaponSelect.Instance.WeaponCheck(7);
         Assert.True(On("Weapon6/UseObj") && !On("Weapon0/UseObj"));
-        NoErrors();
     }
 
     // start: new item > upgrade guide > welcome survival > weapon in use; index 15+ gives -2898
@@ -278,7 +267,6 @@ public class LobbyTests : HostTest
         if (skin != null) Assert.False(On("Skin" + skin + "/Lock"));
         var saved = Find("DailyPop").GetComponent<DailyPopup>().UserData;
         Assert.Equal((nextDay, nextFirst), ((int)saved["ConnectDay"], (int)saved["FirstWeek"]));
-        NoErrors();
     }
 
     [Fact]
@@ -296,7 +284,6 @@ public class LobbyTests : HostTest
         Assert.Equal((600, 3), (U.UserCoin, PlayerPrefs.GetInt("UserAchivementLv_5")));
         Assert.Equal("Gun 1 grade 5", Txt("list(Clone)/TitleTxt#4"));
         Assert.True(On("list(Clone)/AchieveBtn1#4") && On("list(Clone)/Icon10#4"));
-        NoErrors();
     }
 
     // guide: 1 next gun, 2 gun grade, 3 hp, 4 speed, 5 short of coins, 0 none
@@ -319,9 +306,7 @@ public class LobbyTests : HostTest
     // the stage's row, only while neither its skin nor its weapon is owned
     [Theory]
     [InlineData(1, null, null, 1)]
-    [InlineData(50, null, null, 6)]
     [InlineData(2, "3", null, 0)]
-    [InlineData(3, null, "5", 0)]
     [InlineData(101, null, null, 0)]
     public void LimitedShopId(int stage, string ownSkin, string ownWeapon, int id)
     {

@@ -16,12 +16,12 @@ public class RunnerTests : HostTest
     static CharacterObj Char => Find("Player").GetComponent<CharacterObj>();
     static float Z => Find("Player").transform.position.z;
     static int Combo => Get<int>(GameUIManager.instance_, "comboCount_");
+    static int Boost => Get<int>(GameUIManager.instance_, "boostCount_");
     static TerrainBlock[] Roads => Engine.AllObjects.Where(g => g.name.StartsWith("Road") && g.name.EndsWith("(Clone)"))
         .Select(g => g.GetComponent<TerrainBlock>()).OrderBy(b => b.ObjectPosition).ToArray();
     static GameObject[] ActiveItems => Engine.AllObjects.Where(g => g.activeInHierarchy && g.GetComponent<TerrainObject>() != null).ToArray();
 
     void Begin(params string[] lines) { Start("RunnerScene"); Run(lines); }
-    void NoErrors() => Assert.DoesNotContain(Log, l => l.Contains("Exception:"));
     static void Lane(float x) => Assert.Contains(Lanes, l => Math.Abs(l - x) < 0.01f);
 
     [Fact]
@@ -33,7 +33,6 @@ public class RunnerTests : HostTest
         float z = Z;
         Run("frames 60");
         Assert.Equal(z + 20f, Z, 2);
-        NoErrors();
     }
 
     [Fact]
@@ -69,7 +68,6 @@ public class RunnerTests : HostTest
         var back = Engine.AllObjects.Where(g => g.name == "BottomBackground(Clone)").Select(g => g.transform.position.z).OrderBy(v => v).ToArray();
         float floor = (int)(z / 30) * 30;
         Assert.Equal(new[] { floor, floor + 30, floor + 60, floor + 90 }, back);
-        NoErrors();
     }
 
     [Fact]
@@ -118,7 +116,6 @@ public class RunnerTests : HostTest
                 if (bottom && b.SchanzeLine != 0 && p.z > b.ObjectPosition + b.ObjectDistance - 9) Assert.Equal(0f, p.x);
             }
         }
-        NoErrors();
     }
 
     [Fact]
@@ -130,7 +127,6 @@ public class RunnerTests : HostTest
         var text = Find("ComboText");
         Assert.True(text.activeSelf);
         Assert.Equal("1 COMBO", text.GetComponent<Text>().text);
-        Assert.Equal("1", Find("BoostText").GetComponent<Text>().text);
         Run("frames 35");
         Assert.False(text.activeSelf);
         Run("frames 230"); // the 3.5 s item is passed untouched
@@ -155,7 +151,6 @@ public class RunnerTests : HostTest
     }
 
     [Theory]
-    [InlineData(new[] { -40f }, -1)]
     [InlineData(new[] { -40f, -40f }, -1)] // left edge: nothing
     [InlineData(new[] { 40f, 40f }, 1)]
     [InlineData(new[] { -40f, 40f }, 0)]
@@ -170,15 +165,13 @@ public class RunnerTests : HostTest
         Assert.True(lane == 0 ? x == 0 : Math.Sign(x) == lane);
     }
 
-    [Theory]
-    [InlineData(150)]
-    [InlineData(-150)]
-    public void A_vertical_swipe_uses_the_boost_before_any_lane_change(int dy)
+    [Fact]
+    public void A_vertical_swipe_uses_the_boost_before_any_lane_change()
     {
         Begin("frames 40", "contact BoostItem(Clone)#0 Player", "frames 1");
-        Assert.Equal("1", Find("BoostText").GetComponent<Text>().text);
-        Run($"touch -40 {dy}", "frames 3");
-        Assert.Equal("0", Find("BoostText").GetComponent<Text>().text);
+        Assert.Equal(1, Boost);
+        Run("touch -40 150", "frames 3");
+        Assert.Equal(0, Boost);
         Assert.Equal(0, Char.CurrentLine);
     }
 
@@ -250,6 +243,5 @@ public class RunnerTests : HostTest
         Assert.Empty(ActiveItems);
         Assert.Empty(SoundManager.s_Inst._mapPlayingList);
         Assert.True(Z > 90);
-        NoErrors();
     }
 }

@@ -7,7 +7,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test starts the host on a fresh data folder, as a new user, and reads what it printed.
-public abstract class HostTest
+// A test fails when a script threw along its run (the engine stand-in logs it and goes on, as Unity does).
+public abstract class HostTest : IDisposable
 {
     protected readonly List<string> Log = new List<string>();
     protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "zombie-test-" + Guid.NewGuid().ToString("N"));
@@ -21,4 +22,6 @@ public abstract class HostTest
     protected void Run(params string[] lines) { foreach (string l in lines) Host.Execute(l); }
 
     protected static GameObject Find(string spec) { return Host.Find(spec); }
+
+    public void Dispose() { Assert.DoesNotContain(Log, l => l.Contains("Exception:")); }
 }

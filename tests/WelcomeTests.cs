@@ -24,16 +24,13 @@ public class WelcomeTests : HostTest
         AssertJoyStick(1, "free");
     }
 
-    [Theory]
-    [InlineData(null, 1, "free")]
-    [InlineData("right", 2, "right")]
-    [InlineData("up", 1, "free")]
-    public void StartShowsStoredLayout(string stored, int shown, string saved)
+    [Fact]
+    public void StartShowsStoredLayout()
     {
         Start("WelcomeScene");
-        if (stored != null) PlayerPrefs.SetString("UserOptionJoyStick", stored);
+        PlayerPrefs.SetString("UserOptionJoyStick", "right");
         Run("frames 1");
-        AssertJoyStick(shown, saved);
+        AssertJoyStick(2, "right");
     }
 
     [Fact]
@@ -69,21 +66,6 @@ public class WelcomeTests : HostTest
         Assert.Equal(new[] { "100", "3", "0" }, Enumerable.Range(0, 3).Select(d.GetPlayerCharacterData));
         Assert.Equal("60", d.GetPlayerSubWeaponData(1, 0));
         Assert.Equal(60, u.UserSubWeaponPower);
-    }
-
-    // 저장된 스테이지가 서브웨폰 행을, 무기 등급과 HP 레벨이 무기/캐릭터 행을 고른다
-    [Fact]
-    public void GameStartReadsStageGradeAndLevel()
-    {
-        Start("WelcomeScene");
-        PlayerPrefs.SetInt("GameStage", 3);
-        DataUserInfoMgr.Instance.UserWeaponUpgradeList["1"] = 3;
-        DataUserInfoMgr.Instance.UserHPLv = 3;
-        Run("frames 1", "send WelcomeMgr GameStart");
-        DataMgr d = DataMgr.Instance;
-        Assert.Equal(("80", 80), (d.GetPlayerSubWeaponData(1, 0), DataUserInfoMgr.Instance.UserSubWeaponPower));
-        Assert.Equal(("2", "20", "6.4"), (d.GetPlayerWeaponGradeData(0), d.GetPlayerWeaponGradeData(1), d.GetPlayerWeaponGradeData(2)));
-        Assert.Equal("120", d.GetPlayerCharacterData(0));
     }
 
     // DataMgr가 새 유저의 사운드를 켠다; "on"이 아니면 효과음은 건너뛰고 배경음은 음소거

@@ -115,7 +115,7 @@ public static class GameScene
     static void Hide(Component c, params string[] fields)
     {
         foreach (string f in fields)
-            ((GameObject)c.GetType().GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(c)).SetActive(false);
+            ((GameObject)Host.Get(c, f)).SetActive(false);
     }
 
     static Transform Car(string name)

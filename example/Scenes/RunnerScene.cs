@@ -51,7 +51,6 @@ public static class RunnerScene
         combo.AddComponent<AnimationEvent>();
         combo.AddComponent<Animator>().AddEvent("Combo", 0.5f, "UIComboDisable");
         Host.Set(ui, "comboText_", combo.AddComponent<Text>());
-        Host.Set(ui, "boostText_", Host.Obj("BoostText", canvas).AddComponent<Text>());
 
         foreach (var p in new[] { schanze, upper, bottom, back, items[0], items[1] }) Engine.RegisterPrefab(null, p);
     }

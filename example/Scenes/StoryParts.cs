@@ -53,22 +53,12 @@ public static class StoryParts
         }
         Host.Set(c, "Ani_Player", ani);
         Host.Fill(c, ("SkinBody", skins));
-        if (Get(c, "BombEff") is GameObject eff) eff.SetActive(false);
+        if (Host.Get(c, "BombEff") is GameObject eff) eff.SetActive(false);
         return root;
     }
 
     // 좀비 몸통: 애니메이터가 붙는 자식
     static Animator Body(GameObject root) { return Host.Obj("Body", root).AddComponent<Animator>(); }
-
-    static object Get(object target, string field)
-    {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(field, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly);
-            if (f != null) return f.GetValue(target);
-        }
-        return null;
-    }
 
     // 좀비 총알 프리팹 (EnemyFire가 풀로 복제)
     static GameObject Bullet(string name)
