@@ -17,22 +17,29 @@ public class LobbyUI : MonoBehaviour
     [SerializeField] private GameObject MagnetItem;         // 자석 사용 표시
     [SerializeField] private Image TopWeaponImg;            // 상단 무기 이미지
     [SerializeField] private DailyPopup DailyPop;           // 출석 보너스
+    [SerializeField] private GameObject UpgradeNoti;        // 업그레이드 안내 (UpgradeNoti)
 
     public Transform SettingPopPos;
     public GameObject HolloweenWeapon;
     public GameObject HolloweenSkin;
     public GameObject HolloweenSkinDot;
 
-    private Sprite[] LobbySprites;
-
     void Awake()
     {
         Instance = this;
-        LobbySprites = Resources.LoadAll<Sprite>("Atlases/Lobby");
     }
 
     void Start()
     {
+        // 플레이 후 돌아온 로비: 새 아이템, 업그레이드 안내 (1~4) 확인 후 스킨 화면을 다시 맞춤
+        if (!DataUserInfoMgr.Instance.isFirstLobby)
+        {
+            DataMgr.Instance.NewItemOpenChk();
+            DataMgr.Instance.UpgradeGuideChk();
+            UpgradeNoti.SetActive(DataUserInfoMgr.Instance.UpgradeGuide > 0 && DataUserInfoMgr.Instance.UpgradeGuide < 5);
+            PlayerSelect.Instance.InitView();
+        }
+
         GoldUpdate();
         GemUpdate();
         SubMenuUpdate();
@@ -123,9 +130,10 @@ public class LobbyUI : MonoBehaviour
         TopWeaponImg.sprite = GetSprite(DataMgr.Instance.GetWeaponResourceName(weapon_id));
     }
 
-    private Sprite GetSprite(string sprite_name)
+    // 로비 스프라이트 (PlayerSelect 도 사용)
+    public static Sprite GetSprite(string sprite_name)
     {
-        return System.Array.Find(LobbySprites, s => s.name == sprite_name);
+        return System.Array.Find(Resources.LoadAll<Sprite>("Atlases/Lobby"), s => s.name == sprite_name);
     }
 
     // 플레이 버튼 - 저장된 스킨/무기로 스토리 모드 시작 (WelcomeMgr.GameStart 와 같음)

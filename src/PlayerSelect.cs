@@ -38,12 +38,10 @@ public class PlayerSelect : MonoBehaviour
     private bool isTouch;                                    // 터치 체크
     private bool isScroll;                                   // 스크롤 여부
     private float itemWidth = 207f;                          // 스킨 간격
-    private Sprite[] LobbySprites;
 
     void Awake()
     {
         Instance = this;
-        LobbySprites = Resources.LoadAll<Sprite>("Atlases/Lobby");
     }
 
     void OnEnable()
@@ -151,8 +149,6 @@ public class PlayerSelect : MonoBehaviour
 
     public void InitView()
     {
-        SkinLockView();
-
         nowPlayerIdx = DataUserInfoMgr.Instance.UserSkin;
         if (DataUserInfoMgr.Instance.isNewItem && DataUserInfoMgr.Instance.NewItemSkinId > -1)
         {
@@ -174,7 +170,8 @@ public class PlayerSelect : MonoBehaviour
         }
     }
 
-    private int UserMoney(int type, int cost)
+    // 가진 재화 (ScrollItem_Weapon 도 사용)
+    public static int UserMoney(int type, int cost)
     {
         if (type == 1)
             return DataUserInfoMgr.Instance.UserGem;
@@ -190,6 +187,7 @@ public class PlayerSelect : MonoBehaviour
         int cost = DataMgr.Instance.PlayerChracterSkinCost[idx];
         int type = DataMgr.Instance.PlayerChracterSkinCostType[idx];
 
+        SkinLockView();
         UseBtn.SetActive(isOwn && DataUserInfoMgr.Instance.UserSkin != idx);
         BuyBtn.SetActive(!isOwn);
         BuyDisable.SetActive(cost > UserMoney(type, cost));
@@ -203,20 +201,45 @@ public class PlayerSelect : MonoBehaviour
 
     public void SkinInfo(int idx)
     {
-        OptionIcon[0].sprite = GetSprite(DataMgr.Instance.PlayerChracterSkinOption1[idx]);
-        OptionIcon[1].sprite = GetSprite(DataMgr.Instance.PlayerChracterSkinOption2[idx]);
+        OptionIcon[0].sprite = LobbyUI.GetSprite(DataMgr.Instance.PlayerChracterSkinOption1[idx]);
+        OptionIcon[1].sprite = LobbyUI.GetSprite(DataMgr.Instance.PlayerChracterSkinOption2[idx]);
         OptionTxt[0].text = DataMgr.Instance.PlayerChracterSkinDiscription1[idx];
         OptionTxt[1].text = DataMgr.Instance.PlayerChracterSkinDiscription2[idx];
     }
 
     public void SkinWeaponImgChange(int weapon_id)
     {
-        SkinWeaponImg.sprite = GetSprite(DataMgr.Instance.GetWeaponResourceName(weapon_id));
+        SkinWeaponImg.sprite = LobbyUI.GetSprite(DataMgr.Instance.GetWeaponResourceName(weapon_id));
     }
 
-    private Sprite GetSprite(string sprite_name)
+    // 사용 버튼: 보고 있는 보유 스킨을 사용
+    public void SkinUse()
     {
-        return System.Array.Find(LobbySprites, s => s.name == sprite_name);
+        if (DataUserInfoMgr.Instance.UserSkinList[string.Format("{0}", nowPlayerIdx)] != 1)
+            return;
+
+        DataUserInfoMgr.Instance.UserSkin = nowPlayerIdx;
+        DataUserInfoMgr.Instance.SaveUserDataClient();
+        ActiveBtns(nowPlayerIdx);
+    }
+
+    // 구매 버튼: 재화가 모자라면 (BuyDisable) 안 됨, 광고 스킨은 보상 광고
+    public void SkinBuy()
+    {
+        int cost = DataMgr.Instance.PlayerChracterSkinCost[nowPlayerIdx];
+        int type = DataMgr.Instance.PlayerChracterSkinCostType[nowPlayerIdx];
+
+        if (DataUserInfoMgr.Instance.UserSkinList[string.Format("{0}", nowPlayerIdx)] == 1 || cost > UserMoney(type, cost))
+            return;
+
+        if (type == 3)
+        {
+            DataMgr.Instance.ShowRewardAds("character", nowPlayerIdx);
+            return;
+        }
+
+        LobbyUI.Instance.BuyItemGoldUpdate(cost, type);
+        SkinBuyUpdate(nowPlayerIdx);
     }
 
     // 구매(또는 광고 보상) 후 스킨 보유 처리
@@ -230,7 +253,6 @@ public class PlayerSelect : MonoBehaviour
             DataUserInfoMgr.Instance.NewItemSkinId = -1;
         }
 
-        SkinLockView();
         ActiveBtns(skin_id);
         LobbyUI.Instance.SubMenuUpdate();
     }

@@ -242,6 +242,7 @@ public class WeaponSelect : MonoBehaviour
         // The dictionary key is the decimal string of the id. It is set to 1, the same owned value
         // that SkinRightMoveUp tests for "18".
         DataUserInfoMgr.Instance.UserWeaponList[string.Format("{0}", WeaponID)] = 1;
+        DataUserInfoMgr.Instance.UserWeaponId = WeaponID;
         // The save runs before achievements and the UI refresh, so the unlock is stored even if a
         // later step fails.
         DataUserInfoMgr.Instance.SaveUserDataClient();

@@ -389,4 +389,34 @@ public class LobbyTests : HostTest
         DataMgr.Instance.ShowInterstitialBannerAds(show);
         Assert.Equal(line, Log.LastOrDefault(l => l.Contains("banner")));
     }
+
+    // skin 1 (300), weapon 2 (500), its grade 2 (800); refused while short
+    [Fact]
+    public void SkinAndWeapon_BuyUseUpgrade_PlayUsesThem()
+    {
+        Lobby();
+        Run("send PlayerSelect SkinRightMoveUp", "frames 20", "send PlayerSelect SkinBuy");
+        Assert.True(On("Skin1/Lock"));
+        U.UserCoin = 1600;
+        Run("send PlayerSelect SkinBuy", "send PlayerSelect SkinUse", "send WeaponTabBtn OnClick");
+        Run("send Weapon1 WeaponBuy", "send Weapon1 WeaponUpgrade", "send Weapon1 WeaponUpgrade");
+        Assert.True(!On("Skin1/Lock") && !On("UseBtn") && On("Weapon1/UseObj") && !On("Weapon0/UseObj"));
+        Assert.Equal((1, 2, 2, 0, "Lv.2"), (U.UserSkin, U.UserWeaponId, U.UserWeaponUpgradeList["2"], U.UserCoin, Txt("Weapon1/GradeTxt")));
+        Run("send Weapon0 WeaponUse", "send LobbyUI GameStart");
+        Assert.Equal(("12", "W001"), (DataMgr.Instance.GetPlayerWeaponGradeData(1), Find("TopWeaponImg").GetComponent<Image>().sprite.name));
+    }
+
+    [Fact]
+    public void BackFromRun_NewItemMarkAndUpgradeNoti()
+    {
+        Lobby();
+        Assert.False(On("UpgradeNoti"));
+        PlayerPrefs.SetInt("GameStage", 2);
+        U.UserCoin = 500;
+        Run("send LobbyUI GameStart", "frames 1", "send GameMgr Lobby", "frames 2");
+        Assert.True(On("NewItemNotice") && On("UpgradeNoti"));
+        Assert.Equal(1, PlayerSelect.Instance.nowPlayerIdx);
+        Run("send UpgradeNoti UpgradeNotiClose");
+        Assert.False(On("UpgradeNoti"));
+    }
 }

@@ -82,6 +82,7 @@ public static class LobbyScene
         lobby.HolloweenWeapon = weapons.GetChild(15).gameObject;
         lobby.HolloweenSkin = skin17;
         Host.Fill(lobby);
+        Off(lobby, "UpgradeNoti").AddComponent<UpgradeNoti>();
 
         // 인스펙터에 연결된 버튼 onClick: 무기 탭 열기, 업적 팝업 열기 + AchieveInit
         Button(lobbyObj, "WeaponTabBtn", tab, null);
