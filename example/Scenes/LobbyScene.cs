@@ -39,7 +39,7 @@ public static class LobbyScene
         Host.Set(weapon, "Scroll_Weapon", weaponScroll);
         Host.Set(weapon, "ScrollHorizontalLayout", weapons.gameObject.AddComponent<HorizontalLayoutGroup>());
         Host.Fill(weapon);
-        ((Transform)Get(weapon, "Trans_Center")).localPosition = new Vector3(103.5f, 0, 0);
+        ((Transform)Host.Get(weapon, "Trans_Center")).localPosition = new Vector3(103.5f, 0, 0);
         Off(weapon, "MoveLeftTouch"); Off(weapon, "MoveRightTouch");
 
         // 출석 보너스 (닫힘): 일자 칸마다 자식 4개 (0 기본, 1 지난날, 2 오늘, 3 앞날)
@@ -47,8 +47,8 @@ public static class LobbyScene
         dailyObj.SetActive(false);
         var daily = dailyObj.AddComponent<DailyPopup>();
         Host.Fill(daily, ("dayObject_", 7), ("firstWeek_", 2), ("imgGun_", 2), ("imgSkin_", 2), ("skinImage_", 1));
-        foreach (GameObject slot in (GameObject[])Get(daily, "dayObject_")) Slots(slot);
-        foreach (GameObject slot in (GameObject[])Get(daily, "firstWeek_")) Slots(slot);
+        foreach (GameObject slot in (GameObject[])Host.Get(daily, "dayObject_")) Slots(slot);
+        foreach (GameObject slot in (GameObject[])Host.Get(daily, "firstWeek_")) Slots(slot);
         Off(daily, "XmasEventPop");
 
         // 업적 팝업 (닫힘)과 목록 행 프리팹
@@ -63,9 +63,9 @@ public static class LobbyScene
         GameObject list = Host.Obj("list");
         var row = list.AddComponent<Achieve_Item>();
         Host.Fill(row, ("Icon", 12), ("AchieveBtn", 2));
-        foreach (GameObject icon in (GameObject[])Get(row, "Icon")) { icon.AddComponent<Image>(); icon.SetActive(false); }
-        foreach (GameObject btn in (GameObject[])Get(row, "AchieveBtn")) btn.SetActive(false);
-        ((GameObject)Get(row, "Gauge")).AddComponent<Image>();
+        foreach (GameObject icon in (GameObject[])Host.Get(row, "Icon")) { icon.AddComponent<Image>(); icon.SetActive(false); }
+        foreach (GameObject btn in (GameObject[])Host.Get(row, "AchieveBtn")) btn.SetActive(false);
+        ((GameObject)Host.Get(row, "Gauge")).AddComponent<Image>();
         Off(row, "Disable"); Off(row, "Touch");
         Host.Obj("GetBtn", list).AddComponent<ClickEvent>();
         Engine.RegisterPrefab("Atlases/Prefabs/UI/AchievePop/list", list);
@@ -107,14 +107,9 @@ public static class LobbyScene
 
     static void Slots(GameObject slot) { for (int i = 0; i < 4; i++) Host.Obj("state" + i, slot); }
 
-    static object Get(Component c, string field)
-    {
-        return c.GetType().GetField(field, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(c);
-    }
-
     static GameObject Off(Component c, string field)
     {
-        GameObject go = (GameObject)Get(c, field);
+        GameObject go = (GameObject)Host.Get(c, field);
         go.SetActive(false);
         return go;
     }
