@@ -366,4 +366,27 @@ public class GameTests : HostTest, System.IDisposable
         Component z = Alive(type)[0].GetComponent(type == 0 ? typeof(EnemyZombie) : typeof(EnemyZombieGun));
         Assert.Equal(hp, (float)z.GetType().GetField("total_hp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(z));
     }
+
+    [Fact]
+    public void DaySixCountsTowardTheInterstitial()
+    {
+        Play(5, () => PlayerPrefs.SetInt("AdsPlayCount", DataUserInfoMgr.Instance.ad_config_interad - 1));
+        KillTo(13);
+        Run("frames 500");  // day 5 cleared (not counted), day 6 starts (counted)
+        Assert.Equal(6, PlayerPrefs.GetInt("GameStage"));
+        Run("contact " + Ref(Alive(0)[0]) + " Player", "frames 620");
+        Assert.True(Find("ResultPop").activeSelf);
+        Assert.Contains("[helper] interstitial ad shown", Log);
+    }
+
+    [Fact]
+    public void ClearingDayElevenEndsTheWelcomeBonus()
+    {
+        Play(11, () => { DataUserInfoMgr.Instance.isWelcomeBonus = true; DataUserInfoMgr.Instance.UserMagnetType = 2; });
+        Assert.Equal(7, KillTo(7));
+        Run("frames 300");
+        Assert.False(DataUserInfoMgr.Instance.isWelcomeBonus);
+        Assert.Equal(0, DataUserInfoMgr.Instance.UserMagnetType);
+        Assert.Equal("DAY 11", Txt("DayResultPop/DayResultTxt"));  // the last day plays again
+    }
 }
