@@ -9,6 +9,8 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 public static class Host
 {
@@ -33,13 +35,15 @@ public static class Host
             case "frames": Engine.Step(int.Parse(w[1])); break;
             case "load": Engine.LoadScene(w[1]); break;
             case "send":
-                if (w.Length > 4) Call(Find(w[1]), w[2], w.Skip(3).Select(Arg).ToArray());
+                Engine.Returned = null;
+                if (w.Length > 4) Engine.Returned = Call(Find(w[1]), w[2], w.Skip(3).Select(Arg).ToArray());
                 else if (w.Length > 3) Find(w[1]).SendMessage(w[2], Arg(w[3]));
-                else Find(w[1]).SendMessage(w[2]);
+                else Find(w[1]).SendMessage(w[2], new PointerEventData());  // 포인터 핸들러는 이벤트 데이터를 받는다; 인자 없는 메서드는 그대로
+                if (Engine.Returned != null) Engine.Log(w[2] + " returned " + Engine.Returned);
                 break;
             case "contact": Engine.Contact(Find(w[1]), Find(w[2]), w.Length > 3 ? w[3] : "enter"); break;
             case "key": Engine.KeyUp((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
-            case "touch": Engine.Touch(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture)); break;
+            case "touch": Engine.Touch(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture), TouchedScroll(w.Length > 3 ? w[3] : null)); break;
             case "show": Engine.Log(Show(Find(w[1]))); break;
             default: Engine.Log("unknown command: " + line); break;
         }
@@ -52,8 +56,15 @@ public static class Host
         return s;
     }
 
-    // 인자가 여럿인 호출 (버튼에 연결된 다른 스크립트가 하는 것처럼): 그 이름과 인자 수의 메서드
-    static void Call(GameObject go, string method, object[] args)
+    // 터치 아래의 스크롤: 이름이 주어진 것, 아니면 켜져 있는 것 중 마지막에 만든 것 (위에 그려지는 것)
+    static ScrollRect TouchedScroll(string name)
+    {
+        if (name != null) return Find(name).GetComponent<ScrollRect>();
+        return Engine.AllObjects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<ScrollRect>()).LastOrDefault(s => s != null && s.enabled);
+    }
+
+    // 인자가 여럿인 호출 (버튼에 연결된 다른 스크립트가 하는 것처럼): 그 이름과 인자 수의 메서드; 돌려준 값
+    static object Call(GameObject go, string method, object[] args)
     {
         foreach (Component c in go.GetComponents<Component>())
         {
@@ -61,8 +72,7 @@ public static class Host
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
             if (m == null) continue;
             ParameterInfo[] ps = m.GetParameters();
-            m.Invoke(c, args.Select((a, i) => Convert.ChangeType(a, ps[i].ParameterType, CultureInfo.InvariantCulture)).ToArray());
-            return;
+            return m.Invoke(c, args.Select((a, i) => Convert.ChangeType(a, ps[i].ParameterType, CultureInfo.InvariantCulture)).ToArray());
         }
         throw new ArgumentException(go.name + " has no " + method + " with " + args.Length + " arguments");
     }

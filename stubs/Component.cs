@@ -72,18 +72,17 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName)
         {
             var m = Engine.FindMethod(GetType(), methodName, 0);
-            if (m == null) { Engine.Log($"Coroutine '{methodName}' couldn't be started!"); return null; }
+            if (m == null) { Engine.Log($"StartCoroutine: {GetType().Name} has no {methodName}"); return null; }
             return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!gameObject.activeInHierarchy)
             {
-                Engine.Log($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
+                Engine.Log($"StartCoroutine: {name} is not active");
                 return null;
             }
             var co = new Coroutine { owner = this, routine = routine };
-            co.stack.Push(routine);
             coroutines.Add(co);
             co.Advance();
             return co;
@@ -102,7 +101,7 @@ namespace UnityEngine
                 if (Engine.time + 1e-6 < i.time) continue;
                 invokes.RemoveAt(k--);
                 var m = Engine.FindMethod(GetType(), i.method, 0);
-                if (m == null) Engine.Log($"Trying to Invoke method: {GetType().Name}.{i.method} couldn't be called.");
+                if (m == null) Engine.Log($"Invoke: {GetType().Name} has no {i.method}");
                 else Engine.Guard(() => m.Invoke(this, null));
                 if (destroyed) return;
             }
@@ -127,48 +126,22 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal int frame;
         internal double until;
-        internal Coroutine waitFor;
-        readonly List<Coroutine> waiters = new List<Coroutine>();
 
-        internal bool Ready
-        {
-            get
-            {
-                if (waitFor != null) return waitFor.done;
-                if (Time.frameCount <= frame) return false;
-                return Engine.time + 1e-6 >= until;
-            }
-        }
+        internal bool Ready => Time.frameCount > frame && Engine.time + 1e-6 >= until;
 
         internal void Stop() { done = true; owner.coroutines.Remove(this); }
 
-        // Runs the routine up to its next wait.
+        // Runs the routine up to its next wait: a WaitForSeconds, or anything else for one frame.
         internal void Advance()
         {
-            waitFor = null; until = 0;
-            while (!done && stack.Count > 0)
-            {
-                IEnumerator e = stack.Peek();
-                bool more = false;
-                if (!Engine.Guard(() => more = e.MoveNext())) { Stop(); return; }
-                if (done) return;
-                if (!more) { stack.Pop(); continue; }
-                frame = Time.frameCount;
-                switch (e.Current)
-                {
-                    case WaitForSeconds w: until = Engine.time + w.seconds; return;
-                    case IEnumerator inner: stack.Push(inner); continue;
-                    case Coroutine c: if (c.done) continue; waitFor = c; c.waiters.Add(this); return;
-                    default: return;
-                }
-            }
-            Stop();
-            // a routine waiting on this one goes on at once, as in Unity
-            foreach (Coroutine w in waiters) if (!w.done && w.waitFor == this) w.Advance();
+            bool more = false;
+            if (!Engine.Guard(() => more = routine.MoveNext()) || !more) { Stop(); return; }
+            if (done) return;
+            frame = Time.frameCount;
+            until = routine.Current is WaitForSeconds w ? Engine.time + w.seconds : 0;
         }
     }
 }

@@ -5,7 +5,7 @@ namespace DG.Tweening
 {
     public static class ShortcutExtensions
     {
-        /// Moves anchoredPosition.x to endValue over duration seconds (scaled time, DOTween's default OutQuad ease); a new tween replaces a running one.
+        /// Moves anchoredPosition.x to endValue over duration seconds (scaled time, at an even pace); a new tween replaces a running one.
         public static void DOAnchorPosX(this RectTransform target, float endValue, float duration)
         {
             var tween = target.GetComponent<AnchorPosXTween>() ?? target.gameObject.AddComponent<AnchorPosXTween>();
@@ -25,7 +25,7 @@ namespace DG.Tweening
             elapsed += Time.deltaTime;
             float t = duration <= 0 ? 1 : Mathf.Clamp01(elapsed / duration);
             var rt = (RectTransform)transform;
-            rt.anchoredPosition = new Vector2(from + (to - from) * (1 - (1 - t) * (1 - t)), rt.anchoredPosition.y);
+            rt.anchoredPosition = new Vector2(from + (to - from) * t, rt.anchoredPosition.y);
             if (t >= 1) elapsed = -1;
         }
     }

@@ -46,7 +46,7 @@ namespace UnityEngine
         {
             if (!scenes.TryGetValue(name, out Action build))
             {
-                Log($"Scene '{name}' couldn't be loaded because it has not been added to the build settings");
+                Log($"no scene called {name}");
                 return;
             }
             foreach (GameObject go in objects.ToArray())
@@ -65,8 +65,8 @@ namespace UnityEngine
         static void MarkPrefab(Transform t) { t.gameObject.isPrefab = true; foreach (Transform c in t.children) MarkPrefab(c); }
 
         public static void KeyUp(KeyCode k) => Input.Frame(0).keysUp.Add(k);
-        /// A touch that begins at the screen centre next frame and moves (dx, dy) the frame after (mirrored on mouse button 0).
-        public static void Touch(float dx, float dy)
+        /// A touch that begins at the screen centre next frame and moves (dx, dy) the frame after (mirrored on mouse button 0); a scroll given is dragged by it.
+        public static void Touch(float dx, float dy, UI.ScrollRect scroll = null)
         {
             var c = new Vector2(Screen.width / 2f, Screen.height / 2f);
             Input.Frame(0).touches.Add(new Touch { position = c, phase = TouchPhase.Began });
@@ -74,6 +74,7 @@ namespace UnityEngine
             var d = new Vector2(dx, dy);
             Input.Frame(1).touches.Add(new Touch { position = c + d, phase = TouchPhase.Moved });
             Input.Frame(1).mouseUp.Add(0);
+            if (scroll != null) { scroll.drag = d; scroll.dragFrame = Time.frameCount + 2; }
         }
 
         public static void Step(int frames = 1) { for (int i = 0; i < frames; i++) Frame(); }
@@ -85,8 +86,7 @@ namespace UnityEngine
             time += Time.deltaTime; realtime += 1.0 / 60;
             Input.BeginFrame();
             MonoBehaviour[] mbs = components.OfType<MonoBehaviour>().ToArray();
-            foreach (var mb in mbs) if (mb.live && !mb.started) { mb.started = true; CallLifecycle(mb, "Start"); }
-            foreach (var mb in mbs) if (mb.live && mb.started) CallLifecycle(mb, "FixedUpdate");
+            RunStarts();
             foreach (var mb in mbs) if (mb.live && mb.started) CallLifecycle(mb, "Update");
             foreach (var mb in mbs)
             {
@@ -104,6 +104,12 @@ namespace UnityEngine
             if (pendingScene != null) { string s = pendingScene; pendingScene = null; LoadScene(s); }
         }
 
+        // Start of every live behaviour that has not had it yet (before its first Update or contact).
+        internal static void RunStarts()
+        {
+            foreach (var mb in components.OfType<MonoBehaviour>().ToArray()) if (mb.live && !mb.started) { mb.started = true; CallLifecycle(mb, "Start"); }
+        }
+
         internal static void QueueDestroy(Object obj, float t) => pendingDestroy.Add((obj, time + t));
 
         internal static void DestroyNow(Object o)
@@ -113,8 +119,6 @@ namespace UnityEngine
             {
                 var tree = go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).ToArray();
                 foreach (GameObject g in tree) Disable(g);
-                foreach (GameObject g in tree)
-                    foreach (Component c in g.components.ToArray()) if (c.awoken && !c.destroyed) CallLifecycle(c, "OnDestroy");
                 foreach (GameObject g in tree)
                 {
                     foreach (Component c in g.components) c.destroyed = true;
@@ -127,7 +131,6 @@ namespace UnityEngine
             {
                 c.Sleep();
                 if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); mb.invokes.Clear(); }
-                if (c.awoken) CallLifecycle(c, "OnDestroy");
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
             }
@@ -195,6 +198,9 @@ namespace UnityEngine
             return methodCache[(type, name, parameters)] = found;
         }
 
+        /// What the last method reached by SendMessage returned (null when it returns nothing); the host prints it.
+        public static object Returned;
+
         // SendMessage: the method with the argument when it takes one, else without.
         internal static bool CallMessage(MonoBehaviour mb, string name, object value)
         {
@@ -208,11 +214,11 @@ namespace UnityEngine
                     try { arg = Convert.ChangeType(value, p, System.Globalization.CultureInfo.InvariantCulture); }
                     catch (Exception) { arg = null; }
                 }
-                if (arg != null) { Guard(() => m1.Invoke(mb, new[] { arg })); return true; }
+                if (arg != null) { Guard(() => Returned = m1.Invoke(mb, new[] { arg })); return true; }
             }
             MethodInfo m0 = FindMethod(mb.GetType(), name, 0);
             if (m0 == null) return false;
-            Guard(() => m0.Invoke(mb, null));
+            Guard(() => Returned = m0.Invoke(mb, null));
             return true;
         }
 

@@ -17,7 +17,7 @@ namespace UnityEngine
         public bool activeSelf { get; internal set; } = true;
         public bool activeInHierarchy => !destroyed && !isPrefab && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-        public GameObject() : this("New Game Object") { }
+        public GameObject() : this("GameObject") { }
         public GameObject(string name) : this(name, typeof(Transform)) { }
         internal GameObject(string name, Type transformType)
         {
@@ -89,7 +89,7 @@ namespace UnityEngine
             foreach (Component c in components.ToArray())
                 if (c is MonoBehaviour mb && !c.destroyed && Engine.CallMessage(mb, methodName, value)) found = true;
             if (!found && options == SendMessageOptions.RequireReceiver)
-                Engine.Log($"SendMessage {methodName} has no receiver! ({name})");
+                Engine.Log($"SendMessage: nothing on {name} takes {methodName}");
         }
 
         // Active scene objects only: "Name" or a path "Parent/Child"

@@ -53,7 +53,7 @@ namespace UnityEngine
         static T Clone<T>(T original, Transform parent) where T : Object
         {
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (src == null) throw new ArgumentException("Instantiate: nothing to copy");
             var map = new Dictionary<Object, Object>();
             GameObject copy = null;
             Engine.Deferred(() =>

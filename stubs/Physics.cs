@@ -31,10 +31,11 @@ namespace UnityEngine
     public static partial class Engine
     {
         /// A and B touch ("enter"), keep touching ("stay") or part ("exit"): the 2-D or 3-D trigger or collision messages go to
-        /// every MonoBehaviour of both, each getting the other's collider. Nothing when either is inactive or has no enabled collider.
+        /// every MonoBehaviour of both, each getting the other's collider, after the pending Starts. Nothing when either is inactive or has no enabled collider.
         public static void Contact(GameObject a, GameObject b, string phase)
         {
             string p = phase == "enter" ? "Enter" : phase == "stay" ? "Stay" : phase == "exit" ? "Exit" : throw new ArgumentException("phase: enter, stay or exit");
+            RunStarts();  // as Unity runs Start before the physics step
             if (!a.activeInHierarchy || !b.activeInHierarchy) return;
             Collider2D a2 = Enabled<Collider2D>(a), b2 = Enabled<Collider2D>(b);
             Collider a3 = Enabled<Collider>(a), b3 = Enabled<Collider>(b);

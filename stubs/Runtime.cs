@@ -18,7 +18,7 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
     }
 
-    public enum KeyCode { Escape = 27 }
+    public enum KeyCode { Escape }
     public enum TouchPhase { Began, Moved }
 
     public struct Touch
@@ -64,16 +64,12 @@ namespace UnityEngine
         public static int width => 720;
         public static int height => 1280;
         public static float dpi => 320f;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static SleepTimeout sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
-    }
+    public enum SleepTimeout { SystemSetting, NeverSleep }
 
-    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { IPhonePlayer, Android, LinuxPlayer }
 
     public static class Application
     {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's UI (UnityEngine.UI): plain state so the scripts run outside Unity; ScrollRect keeps its inertia, HorizontalLayoutGroup lays out its children.
+// Stand-in for the Unity engine's UI (UnityEngine.UI): plain state so the scripts run outside Unity; ScrollRect follows the host's touch and coasts, HorizontalLayoutGroup lays out its children.
 using System;
 
 namespace UnityEngine
@@ -30,14 +30,18 @@ namespace UnityEngine.UI
     {
         public RectTransform content;
         public Vector2 velocity;
-        public float decelerationRate = 0.135f;
+        internal Vector2 drag;
+        internal int dragFrame;
 
-        // Inertia as Unity's, without dragging or elastic bounds.
+        // In the frame the host's touch moves, the content moves with it and keeps its speed; after, it coasts, a tenth slower each frame, until under 1 unit a second. No elastic bounds.
         void LateUpdate()
         {
-            if (content == null || velocity == Vector2.zero) return;
-            float dt = Time.unscaledDeltaTime, k = (float)Math.Pow(decelerationRate, dt);
-            velocity = new Vector2(Mathf.Abs(velocity.x * k) < 1 ? 0 : velocity.x * k, Mathf.Abs(velocity.y * k) < 1 ? 0 : velocity.y * k);
+            if (content == null) return;
+            float dt = Time.unscaledDeltaTime;
+            if (Time.frameCount == dragFrame) { content.anchoredPosition += drag; velocity = drag * (1 / dt); return; }
+            if (velocity == Vector2.zero) return;
+            velocity *= 0.9f;
+            if (Mathf.Abs(velocity.x) < 1 && Mathf.Abs(velocity.y) < 1) velocity = Vector2.zero;
             content.anchoredPosition += velocity * dt;
         }
     }
@@ -45,7 +49,6 @@ namespace UnityEngine.UI
     public class HorizontalLayoutGroup : MonoBehaviour
     {
         public RectOffset padding = new RectOffset();
-        public float spacing;
 
         // Active children left to right from padding.left (pivot at the centre), each as wide as its sizeDelta.x.
         protected internal override void EngineFrame()
@@ -56,7 +59,7 @@ namespace UnityEngine.UI
                 if (!c.gameObject.activeSelf) continue;
                 float w = c is RectTransform r ? r.sizeDelta.x : 0;
                 c.localPosition = new Vector3(x + w / 2, c.localPosition.y, c.localPosition.z);
-                x += w + spacing;
+                x += w;
             }
         }
     }

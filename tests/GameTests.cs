@@ -366,4 +366,13 @@ public class GameTests : HostTest, System.IDisposable
         Component z = Alive(type)[0].GetComponent(type == 0 ? typeof(EnemyZombie) : typeof(EnemyZombieGun));
         Assert.Equal(hp, (float)z.GetType().GetField("total_hp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(z));
     }
+
+    [Fact]
+    public void GunnerBulletHurtsInTheFrameItAppears()
+    {
+        Play(2);
+        Reach(1);
+        Run("frames 30", "contact " + Ref(Alive(1)[0].GetComponentInChildren<EnemyFire>().gameObject) + " Player", "frames 1", "contact zombiebullet(Clone)#0 Player");
+        Assert.Equal(90, Hp.cur_hp);
+    }
 }

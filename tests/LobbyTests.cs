@@ -59,9 +59,7 @@ public class LobbyTests : HostTest
         for (int i = 0; i < 10; i++) Run("send DataMgr SetZombieKillCnt");
         Run("send AchievePop CloseUp", "send AchieveOpenBtn OnClick");
         Assert.False(On("list(Clone)/Disable#0"));
-        var claim = Find("list(Clone)/GetBtn#0").GetComponent<ClickEvent>();
-        claim.OnPointerUp(null);
-        claim.OnPointerUp(null);
+        Run("send list(Clone)/GetBtn#0 OnPointerUp", "send list(Clone)/GetBtn#0 OnPointerUp");
         Assert.Equal((100, "100"), (U.UserCoin, Txt("LobbyUI/UserCoinTxt")));
         Assert.Equal("Kill 50 zombies", Txt("list(Clone)/TitleTxt#0"));
         Assert.Equal(1, PlayerPrefs.GetInt("UserAchivementLv_1"));
@@ -229,8 +227,7 @@ public class LobbyTests : HostTest
         Assert.Equal(0, X);
         Run("send WeaponTab SkinRightMoveUp", "frames 20");
         Assert.Equal(-207, X, 2);
-        Find("Scroll_Weapon").GetComponent<ScrollRect>().velocity = new Vector2(-1500, 0);
-        Run("frames 120");
+        Run("touch -30 0", "frames 120");
         Assert.True(X < -207 && Math.Abs(X / 207 - Math.Round(X / 207)) < 0.01, "snapped at " + X);
         // without weapon 18 index 14 is the last step
         Find("Scroll_Weapon/content").GetComponent<RectTransform>().anchoredPosition = new Vector2(-207 * 14, 0);
@@ -329,7 +326,8 @@ public class LobbyTests : HostTest
         PlayerPrefs.SetInt("GameStage", stage);
         if (ownSkin != null) U.UserSkinList[ownSkin] = 1;
         if (ownWeapon != null) U.UserWeaponList[ownWeapon] = 1;
-        Assert.Equal(id, DataMgr.Instance.CheckLimitedShopId());
+        Run("send DataMgr CheckLimitedShopId");
+        Assert.Equal("CheckLimitedShopId returned " + id, Log.Last());
     }
 
     [Fact]
@@ -388,5 +386,15 @@ public class LobbyTests : HostTest
         U.UserNoAds = noAds;
         DataMgr.Instance.ShowInterstitialBannerAds(show);
         Assert.Equal(line, Log.LastOrDefault(l => l.Contains("banner")));
+    }
+
+    [Fact]
+    public void WeaponSwipe_PastTheFirstCardStopsAtTheEdge()
+    {
+        Lobby();
+        Run("send WeaponTabBtn OnClick", "touch 300 0", "frames 3");
+        Assert.Equal(570, X, 2);
+        Run("frames 1");
+        Assert.Equal(0, X);
     }
 }
