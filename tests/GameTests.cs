@@ -403,4 +403,12 @@ public class GameTests : HostTest
         Assert.Equal(0, DataUserInfoMgr.Instance.UserMagnetType);
         Assert.Equal("DAY 11", Txt("DayResultPop/DayResultTxt"));  // the last day plays again
     }
+
+    public void GunnerBulletHurtsInTheFrameItAppears()
+    {
+        Play(2);
+        Reach(1);
+        Run("frames 30", "contact " + Ref(Alive(1)[0].GetComponentInChildren<EnemyFire>().gameObject) + " Player", "frames 1", "contact zombiebullet(Clone)#0 Player");
+        Assert.Equal(90, Hp.cur_hp);
+    }
 }
