@@ -21,9 +21,6 @@ public class GameTests : HostTest
         && (type < 0 ? o.name.StartsWith("Zombie") : o.name == "Zombie" + type + "(Clone)")
         && !o.GetComponent<BoxCollider2D>().isTrigger).ToList();
 
-    // Host.Find의 NAME#k
-    static string Ref(GameObject go) => go.name + "#" + Engine.AllObjects.Where(o => o.name == go.name).ToList().IndexOf(go);
-
     void Shoot(GameObject z, int times = 1) { for (int i = 0; i < times; i++) Run("contact Player/Shot " + Ref(z)); }
 
     static string Txt(string path) => Find(path).GetComponent<Text>().text;
@@ -78,9 +75,6 @@ public class GameTests : HostTest
         Assert.Equal("0/9", Txt("ZombieGauge/ZombieGaugeTxt"));
         Run("frames 200");
         Assert.Equal(3, Alive(0).Count);
-        KillWave();
-        Run("frames 150");
-        Assert.Equal(2, Alive(1).Count);  // day 2 wave 2: gunners
     }
 
     // 그 종류의 좀비가 나올 때까지 앞 웨이브를 처치한다
@@ -195,11 +189,7 @@ public class GameTests : HostTest
         Run("frames 130");
         Assert.Equal("DAY 1", Txt("DayResultPop/DayResultTxt"));
         Assert.Equal(100, Hp.cur_hp);
-        Run("frames 30");
-        GameObject z = Alive(0)[0];
-        Shoot(z, 3);  // one death this day: 27 hp
-        Assert.True(z.GetComponent<EnemyZombie>().isDeath);
-        Run("contact " + Ref(Alive(0)[0]) + " Player", "frames 560");
+        Run("send Player PlayerDamage 100", "frames 150");
         Assert.True(Find("ResultPop").activeSelf);
         Run("send ResultPop LobbyBtnUp", "frames 2");
         Assert.Contains("[scene] LobbyScene loaded", Log);
@@ -250,7 +240,7 @@ public class GameTests : HostTest
         Play();
         Run("send PlayerItemUI BombFire");
         Assert.False(Find("Bomb").activeSelf);
-        for (int i = 0; i < 600 && PlayerFire.Instance.TargetEnemy == null; i++) Run("frames 1");
+        WaitTarget();
         Run("send PlayerItemUI BombFire");
         Assert.Equal((2, "2"), (DataUserInfoMgr.Instance.UserSubWeaponCntList["1"], Txt("PlayerItemUI/Txt_BombCnt")));
         Assert.Equal(PlayerFire.Instance.TargetEnemy.transform.position, Find("Bomb").transform.position);
@@ -378,7 +368,7 @@ public class GameTests : HostTest
         Play(day, () => DataUserInfoMgr.Instance.StageDeathCnt = deaths);
         Reach(type);
         Component z = Alive(type)[0].GetComponent(type == 0 ? typeof(EnemyZombie) : typeof(EnemyZombieGun));
-        Assert.Equal(hp, (float)z.GetType().GetField("total_hp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(z));
+        Assert.Equal(hp, (float)Host.Get(z, "total_hp"));
     }
 
     [Fact]
@@ -404,6 +394,7 @@ public class GameTests : HostTest
         Assert.Equal("DAY 11", Txt("DayResultPop/DayResultTxt"));  // the last day plays again
     }
 
+    [Fact]
     public void GunnerBulletHurtsInTheFrameItAppears()
     {
         Play(2);

@@ -48,30 +48,23 @@ public class LobbyTests : HostTest
     }
 
     [Fact]
-    public void Achievements_RowPerGroup_KillAchievementClaimedOnce()
+    public void Achievements_RowPerGroup_KillAchievementMarkedAndClaimedOnce()
     {
         Lobby();
+        Assert.False(On("LobbyUI/AchieveNotice"));
         Run("send AchieveOpenBtn OnClick");
         Assert.Equal(9, Find("AchievePop/Scroll_Item/content").transform.childCount);
         Assert.True(Txt("list(Clone)/AchieveCountTxt#0") == "0/10" && On("list(Clone)/Disable#0"));
         for (int i = 0; i < 10; i++) Run("send DataMgr SetZombieKillCnt");
-        Run("send AchievePop CloseUp", "send AchieveOpenBtn OnClick");
+        Run("send AchievePop CloseUp", "load LobbyScene", "frames 2");
+        Assert.True(On("LobbyUI/AchieveNotice"));
+        Run("send AchieveOpenBtn OnClick");
         Assert.False(On("list(Clone)/Disable#0"));
         Run("send list(Clone)/GetBtn#0 OnPointerUp", "send list(Clone)/GetBtn#0 OnPointerUp");
         Assert.Equal((100, "100"), (U.UserCoin, Txt("LobbyUI/UserCoinTxt")));
         Assert.Equal("Kill 50 zombies", Txt("list(Clone)/TitleTxt#0"));
         Assert.Equal(1, PlayerPrefs.GetInt("UserAchivementLv_1"));
         Assert.Single(Log, "[helper] FB Click_achievement_reward AchievementID=1");
-    }
-
-    [Fact]
-    public void AchieveNotice_ShowsWhenAnAchievementCanBeClaimed()
-    {
-        Lobby();
-        Assert.False(On("LobbyUI/AchieveNotice"));
-        for (int i = 0; i < 10; i++) Run("send DataMgr SetZombieKillCnt");
-        Run("load LobbyScene", "frames 2");
-        Assert.True(On("LobbyUI/AchieveNotice"));
     }
 
     [Fact]
@@ -174,17 +167,6 @@ public class LobbyTests : HostTest
     }
 
     [Fact]
-    public void PlayButton_LoadsGameSceneWithSavedLoadout()
-    {
-        Lobby();
-        U.UserWeaponList["3"] = 1; U.UserWeaponId = 3;
-        Run("send LobbyUI GameStart");
-        Assert.Equal(("play", 1, "14", 1), (DataMgr.Instance.GameMode, DataMgr.Instance.DayState, DataMgr.Instance.GetPlayerWeaponGradeData(1), U.Log_Play_Cont_PlayMode));
-        Run("frames 1");
-        Assert.Contains("[scene] GameScene loaded", Log);
-    }
-
-    [Fact]
     public void SkinSelect_ViewButtonsInfoAndArrows()
     {
         Lobby();
@@ -214,6 +196,10 @@ public class LobbyTests : HostTest
         Assert.Equal(0, X);
         Assert.True(On("Weapon0/UseObj") && !On("Weapon0/LockObj") && On("Weapon1/LockObj"));
         Run("send WeaponTab SkinLeftMoveUp", "frames 20");
+        Assert.Equal(0, X);
+        Run("touch 300 0", "frames 3");
+        Assert.Equal(570, X, 2);
+        Run("frames 1");  // past the first card: stops at the edge
         Assert.Equal(0, X);
         Run("send WeaponTab SkinRightMoveUp", "frames 20");
         Assert.Equal(-207, X, 2);
@@ -296,7 +282,8 @@ public class LobbyTests : HostTest
         Lobby();
         PlayerPrefs.SetInt("GameStage", stage);
         U.UserCoin = coins; U.UserWeaponList[gun.ToString()] = 1; U.UserWeaponUpgradeList[gun.ToString()] = grade; U.UserHPLv = hpLv;
-        Run("send DataMgr UpgradeGuideChk");
+        U.isFirstLobby = false;
+        Run("load LobbyScene", "frames 2");
         Assert.Equal((guide, guideWeapon), (U.UpgradeGuide, U.UpgradeGuideWeapon));
     }
 
@@ -313,20 +300,6 @@ public class LobbyTests : HostTest
         if (ownWeapon != null) U.UserWeaponList[ownWeapon] = 1;
         Run("send DataMgr CheckLimitedShopId");
         Assert.Equal("CheckLimitedShopId returned " + id, Log.Last());
-    }
-
-    [Fact]
-    public void NewItemCheck_MarksAffordableSkinAndWeapon()
-    {
-        Lobby();
-        U.UserCoin = 300;
-        Assert.True(DataMgr.Instance.NewItemOpenChk());
-        Assert.Equal((1, -1), (U.NewItemSkinId, U.NewItemWeaponId));
-        U.UserCoin = 500;
-        DataMgr.Instance.NewItemOpenChk();
-        Assert.Equal(2, U.NewItemWeaponId);
-        LobbyUI.Instance.SubMenuUpdate();
-        Assert.True(On("LobbyUI/NewItemNotice"));
     }
 
     [Fact]
@@ -386,7 +359,10 @@ public class LobbyTests : HostTest
         Assert.True(!On("Skin1/Lock") && !On("UseBtn") && On("Weapon1/UseObj") && !On("Weapon0/UseObj"));
         Assert.Equal((1, 2, 2, 0, "Lv.2"), (U.UserSkin, U.UserWeaponId, U.UserWeaponUpgradeList["2"], U.UserCoin, Txt("Weapon1/GradeTxt")));
         Run("send Weapon0 WeaponUse", "send LobbyUI GameStart");
-        Assert.Equal(("12", "W001"), (DataMgr.Instance.GetPlayerWeaponGradeData(1), Find("TopWeaponImg").GetComponent<Image>().sprite.name));
+        Assert.Equal(("play", 1, 1, "12", "W001"), (DataMgr.Instance.GameMode, DataMgr.Instance.DayState, U.Log_Play_Cont_PlayMode,
+            DataMgr.Instance.GetPlayerWeaponGradeData(1), Find("TopWeaponImg").GetComponent<Image>().sprite.name));
+        Run("frames 1");
+        Assert.Contains("[scene] GameScene loaded", Log);
     }
 
     [Fact]
@@ -398,18 +374,8 @@ public class LobbyTests : HostTest
         U.UserCoin = 500;
         Run("send LobbyUI GameStart", "frames 1", "send GameMgr Lobby", "frames 2");
         Assert.True(On("NewItemNotice") && On("UpgradeNoti"));
-        Assert.Equal(1, PlayerSelect.Instance.nowPlayerIdx);
+        Assert.Equal((1, 2, 1), (U.NewItemSkinId, U.NewItemWeaponId, PlayerSelect.Instance.nowPlayerIdx));
         Run("send UpgradeNoti UpgradeNotiClose");
         Assert.False(On("UpgradeNoti"));
-    }
-
-    [Fact]
-    public void WeaponSwipe_PastTheFirstCardStopsAtTheEdge()
-    {
-        Lobby();
-        Run("send WeaponTabBtn OnClick", "touch 300 0", "frames 3");
-        Assert.Equal(570, X, 2);
-        Run("frames 1");
-        Assert.Equal(0, X);
     }
 }

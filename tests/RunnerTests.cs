@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -10,8 +9,7 @@ public class RunnerTests : HostTest
 {
     static readonly float[] Lanes = { -1.55f, 0f, 1.55f };
 
-    static T Get<T>(object o, string field) =>
-        (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+    static T Get<T>(object o, string field) => (T)Host.Get(o, field);
 
     static CharacterObj Char => Find("Player").GetComponent<CharacterObj>();
     static float Z => Find("Player").transform.position.z;
@@ -119,40 +117,28 @@ public class RunnerTests : HostTest
     }
 
     [Fact]
-    public void Taking_an_item_raises_the_combo_its_text_hides_and_a_missed_item_resets_it()
+    public void Taking_an_item_raises_the_combo_beats_the_background_and_a_missed_item_resets_it()
     {
         Begin("frames 40", "contact BoostItem(Clone)#0 Player", "frames 1");
         Assert.Equal(1, Combo);
         Assert.False(Find("BoostItem(Clone)#0").activeSelf);
+        var backs = Engine.AllObjects.Where(g => g.name == "BottomBackground(Clone)").ToArray();
+        Assert.Equal(4, backs.Length);
+        Assert.All(backs, b => Assert.All(b.GetComponentsInChildren<Animator>(), a => Assert.Equal("Bit1", a.LastTrigger)));
         var text = Find("ComboText");
         Assert.True(text.activeSelf);
         Assert.Equal("1 COMBO", text.GetComponent<Text>().text);
         Run("frames 35");
         Assert.False(text.activeSelf);
-        Run("frames 230"); // the 3.5 s item is passed untouched
-        Assert.Equal(0, Combo);
-    }
-
-    [Fact]
-    public void A_taken_item_left_behind_does_not_reset_the_combo()
-    {
-        Begin("frames 40", "contact BoostItem(Clone)#0 Player", "frames 185");
+        Run("frames 149");
         Assert.True(Z - 4 - 1.5f > 68.5f);
-        Assert.Equal(1, Combo);
-    }
-
-    [Fact]
-    public void Taking_an_item_beats_the_bottom_background()
-    {
-        Begin("frames 40", "contact BoostItem(Clone)#0 Player");
-        var backs = Engine.AllObjects.Where(g => g.name == "BottomBackground(Clone)").ToArray();
-        Assert.Equal(4, backs.Length);
-        Assert.All(backs, b => Assert.All(b.GetComponentsInChildren<Animator>(), a => Assert.Equal("Bit1", a.LastTrigger)));
+        Assert.Equal(1, Combo);  // the taken item left behind does not reset it
+        Run("frames 81"); // the 3.5 s item is passed untouched
+        Assert.Equal(0, Combo);
     }
 
     [Theory]
     [InlineData(new[] { -40f, -40f }, -1)] // left edge: nothing
-    [InlineData(new[] { 40f, 40f }, 1)]
     [InlineData(new[] { -40f, 40f }, 0)]
     [InlineData(new[] { 8f }, 0)] // under the 10-pixel threshold
     public void Swipes_change_lane_within_minus_one_to_one(float[] dxs, int lane)

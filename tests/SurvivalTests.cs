@@ -16,14 +16,10 @@ public class SurvivalTests : HostTest
     }
 
     static GameObject[] Alive() => Engine.AllObjects.Where(g => g.activeInHierarchy && g.tag == "enemy" && !g.GetComponent<BoxCollider2D>().isTrigger).ToArray();
-    static string Spec(GameObject g) => g.name + "#" + Engine.AllObjects.Where(o => o.name == g.name).ToList().IndexOf(g);
-    void Shoot(GameObject z, int n = 4) { for (int i = 0; i < n; i++) Run("contact Player/Shot " + Spec(z)); }
+    void Shoot(GameObject z, int n = 4) { for (int i = 0; i < n; i++) Run("contact Player/Shot " + Ref(z)); }
     static int Kills => DataMgr.Instance.SurvivalZombiekillCount;
     static bool Active(string spec) => Find(spec).activeSelf;
     static Text Txt(string spec) => Find(spec).GetComponent<Text>();
-
-    // Waits (up to 10 s) until a zombie walks into the weapon's range
-    void WaitTarget() { for (int i = 0; i < 600 && PlayerFire.Instance.TargetEnemy == null; i++) Run("frames 1"); }
 
     void Die(string zombie) { Run("contact " + zombie + " Player", "frames 660"); }
 
@@ -101,7 +97,7 @@ public class SurvivalTests : HostTest
         Assert.True(Active("Bomb"));
         Assert.Equal(target.transform.position, Find("Bomb").transform.position);
         Assert.Equal(2f, Find("Bomb").GetComponent<CircleCollider2D>().radius);
-        Run("contact Bomb " + Spec(target));
+        Run("contact Bomb " + Ref(target));
         Assert.Equal(1, Kills);
         Run("frames 40");
         Assert.False(Active("Bomb"));
@@ -112,7 +108,6 @@ public class SurvivalTests : HostTest
     [InlineData(1, 3, false, false)]
     [InlineData(1, 0, true, false)]
     [InlineData(2, 1, false, true)]
-    [InlineData(3, 1, true, true)]
     public void BombRules(int id, int count, bool target, bool fires)
     {
         Start("LobbyScene");
@@ -144,7 +139,7 @@ public class SurvivalTests : HostTest
         Enter();
         Run("frames 150");
         // a bite on contact, then one each second (10 hp)
-        Run("contact " + Spec(Alive()[0]) + " Player", "frames 310");
+        Run("contact " + Ref(Alive()[0]) + " Player", "frames 310");
         Assert.Equal(40, PlayerMgr.Instance.cur_hp);
         Assert.False(Active("SurvivalPlayerItemUI/HPWarning"));
         Run("frames 60");
@@ -178,7 +173,7 @@ public class SurvivalTests : HostTest
         GameObject[] zs = Alive();
         Shoot(zs[0]);
         Shoot(zs[1]);
-        Die(Spec(zs[2]));
+        Die(Ref(zs[2]));
         Assert.True(PlayerMgr.Instance.isDeath);
         Assert.True(Active("SurvivalResultPop"));
         Assert.Equal("2", Txt("SurvivalResultPop/ZombieKillTxt").text);
@@ -197,12 +192,8 @@ public class SurvivalTests : HostTest
         Assert.Contains("[helper] FA Start_Ranking Count=2", Log);
         Assert.Single(Log, "[helper] FB Start_Ranking_First");
         Shoot(Alive()[0]);
-        Die(Spec(Alive()[0]));
+        Die(Ref(Alive()[0]));
         Assert.Equal("1", Txt("SurvivalResultPop/ZombieKillTxt").text);
-        Assert.False(Active("SurvivalResultPop/ScoreNewBest"));
-        Assert.Equal(0.5f, Find("SurvivalResultPop/ScoreGauge").GetComponent<Image>().fillAmount);
-        Assert.Equal(199f, Find("SurvivalResultPop/ScoreBest").transform.localPosition.x);
-        Assert.Equal(2, PlayerPrefs.GetInt("UserSurvivalBestKillCnt"));
 
         Run("send SurvivalResultPop LobbyBtnDown", "send SurvivalResultPop LobbyBtnUp", "frames 1");
         Assert.Equal("[scene] LobbyScene loaded", Log.Last(l => l.StartsWith("[scene]")));

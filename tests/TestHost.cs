@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -22,6 +23,12 @@ public abstract class HostTest : IDisposable
     protected void Run(params string[] lines) { foreach (string l in lines) Host.Execute(l); }
 
     protected static GameObject Find(string spec) { return Host.Find(spec); }
+
+    // Waits (up to 10 s) until a zombie walks into the weapon's range
+    protected void WaitTarget() { for (int i = 0; i < 600 && PlayerFire.Instance.TargetEnemy == null; i++) Run("frames 1"); }
+
+    // Host.Find's NAME#k for that object
+    protected static string Ref(GameObject go) { return go.name + "#" + Engine.AllObjects.Where(o => o.name == go.name).ToList().IndexOf(go); }
 
     public void Dispose() { Assert.DoesNotContain(Log, l => l.Contains("Exception:")); }
 }
