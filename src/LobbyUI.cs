@@ -130,10 +130,14 @@ public class LobbyUI : MonoBehaviour
         TopWeaponImg.sprite = GetSprite(DataMgr.Instance.GetWeaponResourceName(weapon_id));
     }
 
+    private static Sprite[] LobbySprites;
+
     // 로비 스프라이트 (PlayerSelect 도 사용)
     public static Sprite GetSprite(string sprite_name)
     {
-        return System.Array.Find(Resources.LoadAll<Sprite>("Atlases/Lobby"), s => s.name == sprite_name);
+        if (LobbySprites == null)
+            LobbySprites = Resources.LoadAll<Sprite>("Atlases/Lobby");
+        return System.Array.Find(LobbySprites, s => s.name == sprite_name);
     }
 
     // 플레이 버튼 - 저장된 스킨/무기로 스토리 모드 시작 (WelcomeMgr.GameStart 와 같음)
