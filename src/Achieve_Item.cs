@@ -126,8 +126,8 @@ public class Achieve_Item : MonoBehaviour
         if (Dic_AchieveIcon.ContainsKey(MedalData))
             Icon[0].GetComponent<Image>().sprite = Dic_AchieveIcon[MedalData];
 
-        // Only activates icons; nothing here turns them off again, so calling this again after a
-        // claim can leave more than one icon visible.
+        // Only activates the type icon; nothing here turns it off again, so a group whose levels
+        // had different types would leave more than one visible.
         Dic_AchieveTypeIcon[TypeData].SetActive(true);
         if (Dic_AchieveIcon.ContainsKey(IconData))
             Dic_AchieveTypeIcon[TypeData].GetComponent<Image>().sprite = Dic_AchieveIcon[IconData];
@@ -136,7 +136,10 @@ public class Achieve_Item : MonoBehaviour
         int Lv = PlayerPrefs.GetInt(string.Format("UserAchivementLv_{0}", GroupData), 0);
         
         // Type 10 shows a level badge only after the first level is reached. Types 11 to 13 always
-        // show either the level badge or the max badge.
+        // show either the level badge or the max badge. Both start hidden, as this runs again
+        // after each claim.
+        Icon[(int)AchieveIcon.lv].SetActive(false);
+        Icon[(int)AchieveIcon.max].SetActive(false);
         if (TypeData == 10)
         {
             if (Lv > 0)
@@ -178,7 +181,10 @@ public class Achieve_Item : MonoBehaviour
                 Disable.SetActive(true);
         }
         else
+        {
+            AchieveBtn[0].SetActive(false);
             AchieveBtn[1].SetActive(true);
+        }
     }
 
     /// <summary>

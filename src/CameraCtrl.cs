@@ -33,16 +33,16 @@ public class CameraCtrl : MonoBehaviour {
         cameraPosition.y = AT.position.y + offsetY;
         cameraPosition.z = AT.position.z + offsetZ;
 
-        // While isShake stays true, a new Shake coroutine starts every frame until one of them
-        // ends and clears the flag.
-        if (isShake)
-            StartCoroutine(Shake(0.09f, 0.2f));
-        else
+        // While isShake stays true the one Shake coroutine moves the camera; it clears the flag
+        // when it ends.
+        if (!isShake)
             transform.position = Vector3.Lerp(transform.position, cameraPosition, followSpeed);
     }
 
     public void CameraShake()
     {
+        if (!isShake)
+            StartCoroutine(Shake(0.09f, 0.2f));
         isShake = true;
     }
 

@@ -65,7 +65,8 @@ public class CharacterObj : MonoBehaviour
             float armMovingSpeed_ = 1.7f;
 
             // For the outer lanes the move stops on the first frame it steps toward that lane,
-            // without clamping to the lane x. Only lane 0 snaps, once x is within ±0.1.
+            // without clamping to the lane x. Only lane 0 snaps, once x is within ±0.1 or within
+            // this frame's step, so a step wider than that window cannot jump over it.
             if ((float)currentLine_ * armMovingSpeed_ >= vec.x)
             {
                 vec.x += speedX * Time.deltaTime;
@@ -85,9 +86,10 @@ public class CharacterObj : MonoBehaviour
 
             if (currentLine_ == 0)
             {
-                if (transform.localPosition.x < 0.1f)
+                float snap = Mathf.Max(0.1f, speedX * Time.deltaTime);
+                if (transform.localPosition.x < snap)
                 {
-                    if (transform.localPosition.x > -0.1f)
+                    if (transform.localPosition.x > -snap)
                     {
                         vec.x = 0;
                         isMove_ = false;

@@ -398,14 +398,14 @@ public class DailyPopup : MonoBehaviour
         {
             FileStream file = File.OpenRead(_filePath);
             byte[] bytesData = new byte[file.Length];
-            // A single Read call is assumed to fill the whole buffer, and the file is not closed
-            // if Deserialize throws.
+            // A single Read call is assumed to fill the whole buffer; the file is closed before
+            // Deserialize, which may throw.
             file.Read(bytesData, 0, (int)file.Length);
+            file.Close();
             MemoryStream stream = new MemoryStream(bytesData);
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new SaveDataBinder();
             _data = bf.Deserialize(stream);
-            file.Close();
         }
         return _data;
     }

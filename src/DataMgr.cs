@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
@@ -379,7 +380,7 @@ public class DataMgr : MonoBehaviour
           {
             if (spawn_group[b] == (int)data_spawn_group[c]["spawn_id"])
             {
-              spawn_wave[b].Add(string.Format("{0},{1},{2},{3},{4},{5}", data_spawn_group[c]["zom_type"], data_spawn_group[c]["zom_id"],
+              spawn_wave[b].Add(string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4},{5}", data_spawn_group[c]["zom_type"], data_spawn_group[c]["zom_id"],
                 data_spawn_group[c]["count"], data_spawn_group[c]["position_type"], data_spawn_group[c]["pos_x"], data_spawn_group[c]["pos_y"]));
 
               EnemyStageTotalCnt += (int)data_spawn_group[c]["count"];
@@ -415,7 +416,7 @@ public class DataMgr : MonoBehaviour
           {
             if (survival_spawn_group[b] == (int)data_spawn_group[c]["spawn_id"])
             {
-              survival_spawn_wave[b].Add(string.Format("{0},{1},{2},{3},{4},{5}",
+              survival_spawn_wave[b].Add(string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4},{5}",
                 data_spawn_group[c]["zom_type"],
                 data_spawn_group[c]["zom_id"],
                 data_spawn_group[c]["count"],
@@ -1273,7 +1274,7 @@ public class DataMgr : MonoBehaviour
       }
       else
       {
-        PlayerPrefs.SetInt("ReviewCount", 0);
+        PlayerPrefs.SetInt("ReviewCount", PlayerPrefs.GetInt("ReviewCount", 0) + 1);
       }
     }
 

@@ -215,6 +215,7 @@ public class EnemyFire : MonoBehaviour
         }
         else
         {
+            BulletGroup.Clear();
             for(int i=0; i < BulletMaxPool; i++)
             {
                 if(BulletArray[i] == null)
@@ -222,8 +223,7 @@ public class EnemyFire : MonoBehaviour
                     BulletGroup.Add(i);
 
                     // Free slots are gathered until three are found; with fewer than three free,
-                    // nothing fires and the collected indices stay in BulletGroup for the next
-                    // attempt.
+                    // nothing fires and the next attempt gathers them again from zero.
                     if(BulletGroup.Count == 3)
                     {
                         for(int j=0; j < 3; j++)

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -185,9 +186,9 @@ public class EnemyMgr : MonoBehaviour
                             EnemyArray[i][j].GetComponent<EnemyZombieAutoBomb>().ZombieStatInit();
                         }
 
-                        // Random.Range with ints excludes the max, so the last RespawnZone entry
-                        // is never picked.
-                        EnemyArray[i][j].transform.position = RespawnZone[Random.Range(0, RespawnZone.Count-1)].transform.position;
+                        // Random.Range with ints excludes the max, so Count lets every RespawnZone
+                        // entry be picked.
+                        EnemyArray[i][j].transform.position = RespawnZone[Random.Range(0, RespawnZone.Count)].transform.position;
 
                         // Respawn type 1 puts the zombie at the fixed position read from the wave
                         // data instead of a random zone.
@@ -197,7 +198,7 @@ public class EnemyMgr : MonoBehaviour
                             break;
                         }
 
-                        EnemyArray[i][j].transform.position = RespawnZone[Random.Range(0, RespawnZone.Count-1)].transform.position;
+                        EnemyArray[i][j].transform.position = RespawnZone[Random.Range(0, RespawnZone.Count)].transform.position;
                         break;
                     }
                 }
@@ -297,6 +298,10 @@ public class EnemyMgr : MonoBehaviour
             EnemyDeathTotalCnt = 0;
             for (int i=0; i < EnemyTypeCnt; i++){
                 wave_count[i] = 0;
+                respawn_cnt[i] = 0;
+            }
+            for (int i=0; i < 8; i++){
+                isWaveRespawn[i] = false;
             }
 
             EnemyStageTotalCnt = DataMgr.Instance.EnemyStageTotalCnt;
@@ -366,7 +371,7 @@ public class EnemyMgr : MonoBehaviour
             zombie_stat[int.Parse(temp[0])] = int.Parse(temp[1]);
             respawn_type[int.Parse(temp[0])] = int.Parse(temp[3]);
 
-            respawn_pos[int.Parse(temp[0])] = new Vector3(float.Parse(temp[4]), float.Parse(temp[5]), 0f);
+            respawn_pos[int.Parse(temp[0])] = new Vector3(float.Parse(temp[4], CultureInfo.InvariantCulture), float.Parse(temp[5], CultureInfo.InvariantCulture), 0f);
 
             
         }

@@ -240,7 +240,9 @@ public class EnemyZombie : MonoBehaviour
             isMove = false;
             SoundMgr.Instance.ZomAttackPlaySound(0);
             PlayerObj.GetComponent<PlayerMgr>().PlayerDamage(attack_damage);
-            StartCoroutine(Attack());
+            // A chain still waiting from an earlier contact is stopped, so only one bites.
+            StopCoroutine("Attack");
+            StartCoroutine("Attack");
         }
     }
     private void OnCollisionStay2D(Collision2D other)
@@ -261,7 +263,7 @@ public class EnemyZombie : MonoBehaviour
         {
             isAttack = false;
             // A new enumerator is passed here, so the running Attack coroutine is not stopped; it
-            // ends itself by reading isAttack after its wait.
+            // ends itself by reading isAttack after its wait (a new contact stops it by name).
             StopCoroutine(Attack());
         }
     }
@@ -367,7 +369,7 @@ public class EnemyZombie : MonoBehaviour
 
     /// <summary>
     /// Bites again every second while isAttack holds; once contact has ended, the next tick resumes
-    /// walking instead.
+    /// walking instead, unless the zombie has died.
     /// </summary>
     IEnumerator Attack()
     {
@@ -379,9 +381,9 @@ public class EnemyZombie : MonoBehaviour
             if (isAttack)
             {
                 PlayerObj.GetComponent<PlayerMgr>().PlayerDamage(attack_damage);
-                StartCoroutine(Attack());
+                StartCoroutine("Attack");
             }
-            else
+            else if (!isDeath)
             {
                 isMove = true;
 

@@ -140,8 +140,8 @@ public class EnemyZombieAutoBomb : MonoBehaviour
                 BombEff.SetActive(true);
                 StartCoroutine(BombTimer());
                 // Blast damage runs on its own 3 s timer, independent of the counter, so the two
-                // timings must be kept in step by hand.
-                StartCoroutine(BombAttack());
+                // timings must be kept in step by hand. Being shot dead first stops it.
+                StartCoroutine("BombAttack");
             }
         }
     }
@@ -259,9 +259,10 @@ public class EnemyZombieAutoBomb : MonoBehaviour
             {
              
 
-                // Hides the counter and effect so a killed zombie shows no pending blast.
+                // Hides the counter and effect and stops the pending blast of a killed zombie.
                 BombTime.SetActive(false);
                 BombEff.SetActive(false);
+                StopCoroutine("BombAttack");
                 isDeath = true;
                 transform.gameObject.transform.GetComponent<BoxCollider2D>().isTrigger = true;
                 if (DataMgr.Instance.GameMode == "play")
@@ -296,6 +297,7 @@ public class EnemyZombieAutoBomb : MonoBehaviour
                
                 BombTime.SetActive(false);
                 BombEff.SetActive(false);
+                StopCoroutine("BombAttack");
                 transform.gameObject.transform.GetComponent<BoxCollider2D>().isTrigger = true;
                 if (DataMgr.Instance.GameMode == "play")
                 {

@@ -64,10 +64,10 @@ public class EnemyZombieHolloween : MonoBehaviour
         {
             isMove = false;
         }
-        else
+        else if (!isAttack)
         {
-            // Writes isMove from the game flag every frame, so setting isMove false after contact
-            // or death only holds until the next frame.
+            // Writes isMove from the game flag every frame but during contact, so setting isMove
+            // false after death only holds until the next frame.
             isMove = true;
         }
 
@@ -156,7 +156,8 @@ public class EnemyZombieHolloween : MonoBehaviour
             PlayerObj.GetComponent<PlayerMgr>().PlayerDamage(attack_damage);
             // First hit lands on contact; Attack repeats the damage every 1 s while the contact
             // lasts.
-            StartCoroutine(Attack());
+            StopCoroutine("Attack");
+            StartCoroutine("Attack");
         }
     }
 
@@ -283,7 +284,7 @@ public class EnemyZombieHolloween : MonoBehaviour
             if (isAttack)
             {
                 PlayerObj.GetComponent<PlayerMgr>().PlayerDamage(attack_damage);
-                StartCoroutine(Attack());
+                StartCoroutine("Attack");
             }
             else
             {

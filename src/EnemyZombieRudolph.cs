@@ -63,7 +63,7 @@ public class EnemyZombieRudolph : MonoBehaviour
         {
             isMove = false;
         }
-        else
+        else if (!isAttack)
         {
             isMove = true;
         }
@@ -152,7 +152,8 @@ public class EnemyZombieRudolph : MonoBehaviour
             SoundMgr.Instance.ZomAttackPlaySound(0);
             PlayerObj.GetComponent<PlayerMgr>().PlayerDamage(attack_damage);
             // Damage repeats every 1 s while isAttack stays true.
-            StartCoroutine(Attack());
+            StopCoroutine("Attack");
+            StartCoroutine("Attack");
         }
     }
 
@@ -259,7 +260,7 @@ public class EnemyZombieRudolph : MonoBehaviour
             if (isAttack)
             {
                 PlayerObj.GetComponent<PlayerMgr>().PlayerDamage(attack_damage);
-                StartCoroutine(Attack());
+                StartCoroutine("Attack");
             }
             else
             {

@@ -85,7 +85,7 @@ public class EnemyZombieSanta : MonoBehaviour
         {
             isMove = false;
         }
-        else
+        else if (!isAttack)
         {
             isMove = true;
         }
@@ -196,7 +196,8 @@ public class EnemyZombieSanta : MonoBehaviour
             isMove = false;
             SoundMgr.Instance.ZomAttackPlaySound(0);
             PlayerObj.GetComponent<PlayerMgr>().PlayerDamage(attack_damage);
-            StartCoroutine(Attack());
+            StopCoroutine("Attack");
+            StartCoroutine("Attack");
         }
     }
 
@@ -314,7 +315,7 @@ public class EnemyZombieSanta : MonoBehaviour
             if (isAttack)
             {
                 PlayerObj.GetComponent<PlayerMgr>().PlayerDamage(attack_damage);
-                StartCoroutine(Attack());
+                StartCoroutine("Attack");
             }
             else
             {

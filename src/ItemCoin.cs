@@ -20,11 +20,12 @@ public class ItemCoin : MonoBehaviour
     }
 
     /// <summary>
-    /// Speed is reset on reuse because Update keeps raising it while flying.
+    /// Speed and flight are reset on reuse because Update keeps raising the speed while flying.
     /// </summary>
     private void OnEnable()
     {
         move_speed = 4;
+        isMove = false;
     }
 
     void Start()
@@ -45,8 +46,9 @@ public class ItemCoin : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        // Money is credited when the magnet range is entered, before the coin reaches the player.
-        if(other.gameObject.tag.Equals("playercoin"))
+        // Money is credited when the magnet range is first entered, before the coin reaches the
+        // player.
+        if(other.gameObject.tag.Equals("playercoin") && !isMove)
         {
             DataMgrObj.GetComponent<DataMgr>().SetDataUserCoin(Money);
             PlayerItemUI.Instance.CoinTxtUpdate();

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -93,7 +94,7 @@ public class SurvivalEnemyMgr : MonoBehaviour
                 if (respawn_type[i] == 1)
                     z.transform.position = respawn_pos[i];
                 else
-                    z.transform.position = RespawnZone[Random.Range(0, RespawnZone.Count - 1)].transform.position;
+                    z.transform.position = RespawnZone[Random.Range(0, RespawnZone.Count)].transform.position;
             }
         }
 
@@ -195,7 +196,7 @@ public class SurvivalEnemyMgr : MonoBehaviour
             wave_count[t] += int.Parse(temp[2]);
             zombie_stat[t] = int.Parse(temp[1]);
             respawn_type[t] = int.Parse(temp[3]);
-            respawn_pos[t] = new Vector3(float.Parse(temp[4]), float.Parse(temp[5]), 0f);
+            respawn_pos[t] = new Vector3(float.Parse(temp[4], CultureInfo.InvariantCulture), float.Parse(temp[5], CultureInfo.InvariantCulture), 0f);
         }
         wave_no++;
 

@@ -73,7 +73,9 @@ namespace UnityEngine
         {
             var m = Engine.FindMethod(GetType(), methodName, 0);
             if (m == null) { Engine.Log($"StartCoroutine: {GetType().Name} has no {methodName}"); return null; }
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
+            Coroutine co = StartCoroutine((IEnumerator)m.Invoke(this, null));
+            if (co != null) co.method = methodName;
+            return co;
         }
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -88,6 +90,7 @@ namespace UnityEngine
             return co;
         }
         public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.ToArray()) if (c.routine == routine) c.Stop(); }
+        public void StopCoroutine(string methodName) { foreach (var c in coroutines.ToArray()) if (c.method == methodName) c.Stop(); }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) c.Stop(); }
 
         public void Invoke(string methodName, float time) => invokes.Add((methodName, Engine.time + time));
@@ -126,6 +129,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string method;  // set when started by name; StopCoroutine(name) stops only those
         internal bool done;
         internal int frame;
         internal double until;

@@ -49,7 +49,7 @@ public static class SurvivalScene
         GameObject gem = StoryParts.HolloweenZombie();
         gem.transform.position = new Vector3(0, 6, 0);
         Host.Set(em, "GemZombie", gem);
-        float[,] zones = { { -6, 4 }, { 6, 4 }, { -6, -4 }, { 6, -4 }, { 0, 6 } };
+        float[,] zones = { { -6, 4 }, { 6, 4 }, { -6, -4 }, { 6, -4 }, { 0, 8 } };
         for (int i = 0; i < zones.GetLength(0); i++)
         {
             GameObject z = Host.Obj("RespawnZone_" + i, enemies);
