@@ -151,6 +151,53 @@ public class GameTests : HostTest
     }
 
     [Fact]
+    public void AnAutoBombShotDeadBeforeItsBlastHurtsNoOne()
+    {
+        Play(5);
+        Reach(9);
+        GameObject a = Alive(9)[0];
+        TextMesh count = a.GetComponentInChildren<TextMesh>(true);
+        for (int i = 0; i < 300 && count.text != "1"; i++) Run("frames 1");
+        while (!a.GetComponent<BoxCollider2D>().isTrigger) Shoot(a);
+        Run("frames 60");  // past the blast's 3 s, before the pool takes it back
+        Assert.Equal(100, Hp.cur_hp);
+        Assert.False(Find("MainCamera").GetComponent<CameraCtrl>().isShake);
+    }
+
+    // A contact that ends and comes back within a second keeps one bite a second, and the zombie stands while it bites
+    [Theory]
+    [InlineData("Zombie0(Clone)#0", false, false, false)]
+    [InlineData("EnemyZombieHolloween", true, false, false)]
+    [InlineData("EnemyZombieSanta", true, false, true)]
+    [InlineData("EnemyZombieRudolph", false, true, true)]
+    public void TouchingAgainWithinASecondKeepsOneBiteChain(string zombie, bool seasonal, bool rudolph, bool xmas)
+    {
+        Play();
+        DataUserInfoMgr.Instance.isXmas = xmas;
+        DataMgr.Instance.isHolloweenZombieStage = seasonal;
+        DataMgr.Instance.isRudolphZombieStage = rudolph;
+        Run("frames 90");
+        Run("contact " + zombie + " Player", "frames 30", "contact " + zombie + " Player exit", "frames 10", "contact " + zombie + " Player");
+        Vector3 p = Find(zombie).transform.position;
+        Run("frames 70");
+        Assert.Equal(70, Hp.cur_hp);  // two touches and one bite a second later
+        Assert.Equal(p, Find(zombie).transform.position);
+    }
+
+    [Fact]
+    public void AWalkerShotDeadWhileBitingStaysWhereItFell()
+    {
+        Play();
+        Run("frames 30");
+        GameObject z = Alive(0)[0];
+        Run("contact " + Ref(z) + " Player", "frames 30");
+        Shoot(z, 4);
+        Vector3 p = z.transform.position;
+        Run("frames 50");  // the bite's next tick comes before the pool takes it back
+        Assert.Equal(p, z.transform.position);
+    }
+
+    [Fact]
     public void DecoyLuresAWalkerAndTheBarrierPushesIt()
     {
         Play();

@@ -267,6 +267,7 @@ public class LobbyTests : HostTest
         Assert.Equal((600, 3), (U.UserCoin, PlayerPrefs.GetInt("UserAchivementLv_5")));
         Assert.Equal("Gun 1 grade 5", Txt("list(Clone)/TitleTxt#4"));
         Assert.True(On("list(Clone)/AchieveBtn1#4") && On("list(Clone)/Icon10#4"));
+        Assert.False(On("list(Clone)/AchieveBtn0#4") || On("list(Clone)/Icon9#4"));  // claim button and level badge gone
     }
 
     // guide: 1 next gun, 2 gun grade, 3 hp, 4 speed, 5 short of coins, 0 none

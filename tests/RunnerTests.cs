@@ -152,6 +152,18 @@ public class RunnerTests : HostTest
     }
 
     [Fact]
+    public void Back_to_the_centre_lane_after_an_uneven_frame_snaps_to_it()
+    {
+        Begin("frames 1", "touch -40 0", "frames 40", "touch 40 0", "frames 3");
+        Time.timeScale = 0.5f;  // one slow frame: the steps no longer land on the ±0.1 window
+        Run("frames 1");
+        Time.timeScale = 1f;
+        Run("frames 30");
+        Assert.Equal(0f, Find("Player").transform.position.x);
+        Assert.False(Get<bool>(Char, "isMove_"));
+    }
+
+    [Fact]
     public void A_vertical_swipe_uses_the_boost_before_any_lane_change()
     {
         Begin("frames 40", "contact BoostItem(Clone)#0 Player", "frames 1");
