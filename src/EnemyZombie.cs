@@ -22,7 +22,7 @@ public class EnemyZombie : MonoBehaviour
 
     public bool isDeath;
 
-    private float EnemyAngle;
+    private float PlayerOffsetX;
     private int bomb_power;
 
     [SerializeField]
@@ -158,9 +158,9 @@ public class EnemyZombie : MonoBehaviour
         if (isMove)
         {
             // Facing uses the cached target, which may be a decoy bomb rather than the player.
-            EnemyAngle = playerpos.x - transform.position.x;
+            PlayerOffsetX = playerpos.x - transform.position.x;
 
-            if (EnemyAngle < 0)
+            if (PlayerOffsetX < 0)
             {
                 gameObject.transform.rotation = new Quaternion(0, 0, 0, 0);
             }

@@ -19,7 +19,7 @@ public class EnemyZombieAutoBomb : MonoBehaviour
 
     public bool isDeath;
 
-    private float EnemyAngle;
+    private float PlayerOffsetX;
 
     private bool isAttack;
     private bool isGuidedBomb;
@@ -90,9 +90,9 @@ public class EnemyZombieAutoBomb : MonoBehaviour
         {
             // Unlike the target position, facing always tracks the live player, even while lured
             // by a decoy.
-            EnemyAngle = PlayerObj.position.x - transform.position.x;
+            PlayerOffsetX = PlayerObj.position.x - transform.position.x;
 
-            if (EnemyAngle < 0)
+            if (PlayerOffsetX < 0)
             {
                 gameObject.transform.rotation = new Quaternion(0, 0, 0, 0);
                 // Counter text is flipped with the body so it stays readable when the zombie faces

@@ -19,7 +19,7 @@ public class EnemyZombieBomb : MonoBehaviour
 
   public  bool isDeath;
 
-    private float EnemyAngle;
+    private float PlayerOffsetX;
 
     private bool isAttack;
     private bool isGuidedBomb;
@@ -72,9 +72,9 @@ public class EnemyZombieBomb : MonoBehaviour
         }
         if (isMove)
         {
-            EnemyAngle = PlayerObj.position.x - transform.position.x;
+            PlayerOffsetX = PlayerObj.position.x - transform.position.x;
 
-            if (EnemyAngle < 0)
+            if (PlayerOffsetX < 0)
             {
                 gameObject.transform.rotation = new Quaternion(0, 0, 0, 0);
             }

@@ -18,7 +18,7 @@ public class EnemyZombieGun : MonoBehaviour
     public int attack_damage;
     float total_hp, cur_hp, bullet_power;
     public bool isShoot;
-    float EnemyAngle;
+    float PlayerOffsetX;
     bool isGuidedBomb;
     float bomb_power;
 
@@ -143,11 +143,11 @@ public class EnemyZombieGun : MonoBehaviour
         }
 
         // PlayerObj is set only in ZombieStatInit, so that must run before the first Update.
-        EnemyAngle = PlayerObj.position.x - transform.position.x;
+        PlayerOffsetX = PlayerObj.position.x - transform.position.x;
 
         // A player to the left keeps the default facing; otherwise the object is flipped 180
         // degrees about Y.
-        if (EnemyAngle < 0)
+        if (PlayerOffsetX < 0)
         {
             transform.rotation = new Quaternion(0, 0, 0, 0);
         }

@@ -14,7 +14,7 @@ public class EnemyZombieHolloween : MonoBehaviour
     float total_hp, cur_hp, bullet_power;
     bool isAttack, isMove;
     public bool isDeath;
-    float EnemyAngle;
+    float PlayerOffsetX;
     int bomb_power;
     [SerializeField] Animator Ani_Player;
     [SerializeField] GameObject Gem;
@@ -79,9 +79,9 @@ public class EnemyZombieHolloween : MonoBehaviour
                 return;
             }
 
-            EnemyAngle = playerpos.x - transform.position.x;
+            PlayerOffsetX = playerpos.x - transform.position.x;
 
-            if (EnemyAngle < 0)
+            if (PlayerOffsetX < 0)
             {
                 gameObject.transform.rotation = new Quaternion(0, 0, 0, 0);
             }

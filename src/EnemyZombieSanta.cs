@@ -25,7 +25,7 @@ public class EnemyZombieSanta : MonoBehaviour
     bool isMove;
 
     public bool isDeath;
-    float EnemyAngle;
+    float PlayerOffsetX;
 
     int bomb_power;
 	
@@ -100,9 +100,9 @@ public class EnemyZombieSanta : MonoBehaviour
 
             // Only the sign matters: negative means the target is to the left, so the sprite keeps
             // its default facing; otherwise it is flipped around Y.
-            EnemyAngle = playerpos.x - transform.position.x;
+            PlayerOffsetX = playerpos.x - transform.position.x;
 
-            if (EnemyAngle < 0)
+            if (PlayerOffsetX < 0)
             {
                 gameObject.transform.rotation = new Quaternion(0, 0, 0, 0);
             }

@@ -19,7 +19,7 @@ public class EnemyZombieSuicideBomb : MonoBehaviour
 
     bool isMove;
 
-    float EnemyAngle;
+    float PlayerOffsetX;
 
     bool isGuidedBomb;
     float bomb_power;
@@ -80,9 +80,9 @@ public class EnemyZombieSuicideBomb : MonoBehaviour
 
         if (isMove)
         {
-            EnemyAngle = PlayerObj.position.x - transform.position.x;
+            PlayerOffsetX = PlayerObj.position.x - transform.position.x;
 
-            if (EnemyAngle < 0)
+            if (PlayerOffsetX < 0)
             {
                 gameObject.transform.rotation = new Quaternion(0, 0, 0, 0);
             }
