@@ -7,7 +7,7 @@ using UnityEngine;
 public class EnemyBulletMove : MonoBehaviour
 {   
     private float MoveSpeed;
-    private float DestroyYPos;
+    private float DestroyDistance;
 
     private Vector3 PrevPos;
     private bool setPrev;
@@ -30,7 +30,7 @@ public class EnemyBulletMove : MonoBehaviour
         PlayerObj = GameObject.Find("Player");
 
         MoveSpeed = 3.5f;
-        DestroyYPos = 8.5f;
+        DestroyDistance = 8.5f;
 
         iTween.RotateBy(Bullet, iTween.Hash("amount", new Vector3(0f, 0f, 1f), "time", 2f, "easetype", "linear", "looptype", iTween.LoopType.loop));
     }
@@ -49,9 +49,8 @@ public class EnemyBulletMove : MonoBehaviour
 
         float distance = Vector3.Distance(PrevPos, this.gameObject.transform.position);
 
-        // Despite the name, this is a travel distance in any direction: 8.5 units from the start
-        // point.
-        if(distance >= DestroyYPos)
+        // Travel distance in any direction: 8.5 units from the start point.
+        if(distance >= DestroyDistance)
         {   
             this.gameObject.SetActive(false);
             // A disabled collider is the signal EnemyFire polls to hand this bullet back to its

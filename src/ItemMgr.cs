@@ -51,17 +51,17 @@ public class ItemMgr : MonoBehaviour
 
                     CurHPItem = HP[ItemGroup[CurNum]];
                     CurHPNotice = HPNotice[ItemGroup[CurNum]];
-                    bool isCoin = false;
+                    bool isBombItem = false;
                     
                     int ItemCnt = DataUserInfoMgr.Instance.UserSubWeaponCntList[DataUserInfoMgr.Instance.UserSubWeaponId.ToString()];
                     // Ammunition is offered only while the weapon's count is under 10; otherwise a
                     // health pickup is placed.
                     if (Random.Range(0, 100) >= 50 && ItemCnt < 10)
                     {
-                        isCoin = true;
+                        isBombItem = true;
                     }
 
-                    if (!isCoin)
+                    if (!isBombItem)
                     {
                         CurHPItem.itemID = 0;
                         CurHPItem.imgSprite.sprite = imgSprite[0];
