@@ -62,12 +62,12 @@ public class CharacterObj : MonoBehaviour
         Vector3 vec = transform.localPosition;
         if (isMove_)
         {
-            float armMovingSpeed_ = 1.7f;
+            float lineWidth = 1.7f;
 
             // For the outer lanes the move stops on the first frame it steps toward that lane,
             // without clamping to the lane x. Only lane 0 snaps, once x is within ±0.1 or within
             // this frame's step, so a step wider than that window cannot jump over it.
-            if ((float)currentLine_ * armMovingSpeed_ >= vec.x)
+            if (currentLine_ * lineWidth >= vec.x)
             {
                 vec.x += speedX * Time.deltaTime;
                 if (currentLine_ == -1)
@@ -75,7 +75,7 @@ public class CharacterObj : MonoBehaviour
                     isMove_ = false;
                 }
             }
-            else if ((float)currentLine_ * 1.7f <= vec.x)
+            else if (currentLine_ * lineWidth <= vec.x)
             {
                 vec.x -= speedX * Time.deltaTime;
                 if (currentLine_ == 1)
@@ -184,17 +184,17 @@ public class CharacterObj : MonoBehaviour
 
     private bool MovingObject(Vector3 _clickPos, Vector3 _currentPos)
     {
-        float moveSpeedY = _currentPos.y - _clickPos.y;
+        float swipeY = _currentPos.y - _clickPos.y;
         // A vertical swipe of more than 100 pixels boosts, and it is checked before any horizontal
         // movement. Up and down only differ in the _front flag.
-        if (moveSpeedY > slideInputValue_)
+        if (swipeY > slideInputValue_)
         {
             int bubble = GameUIManager.instance_.BoostAction();
             UseBubble(bubble, true);
             return false;
         }
 
-        else if (moveSpeedY < -slideInputValue_)
+        else if (swipeY < -slideInputValue_)
         {
             int bubble = GameUIManager.instance_.BoostAction();
             UseBubble(bubble, false);
@@ -203,15 +203,15 @@ public class CharacterObj : MonoBehaviour
 
         // The sign is reversed so that a positive value means the finger moved left. The 10-pixel
         // threshold is much smaller than the boost threshold.
-        float moveSpeedX = _clickPos.x - _currentPos.x;
+        float swipeX = _clickPos.x - _currentPos.x;
 
-        if (moveSpeedX > 10)
+        if (swipeX > 10)
         {
             UpdateAnimation(BOAT_MOTION.LEFT);
             return false;
         }
 
-        else if (moveSpeedX < -10)
+        else if (swipeX < -10)
         {
             UpdateAnimation(BOAT_MOTION.RIGHT);
             return false;
