@@ -35,7 +35,7 @@ public class Achieve_Item : MonoBehaviour
     private int IdData;
     private float CountData;
     private int RewardCoinData;
-    private string AcheiveIdData;
+    private string AchieveIdData;
     private int MaxLvData;
 
     Dictionary<string, Sprite> Dic_AchieveIcon = new Dictionary<string, Sprite>();
@@ -99,7 +99,7 @@ public class Achieve_Item : MonoBehaviour
                 IdData = int.Parse(textData[5]);
                 CountData = int.Parse(textData[6]);
                 RewardCoinData = int.Parse(textData[7]);
-                AcheiveIdData = textData[0];
+                AchieveIdData = textData[0];
                 // MaxLvData is the number of levels in the group and is compared with the group's
                 // stored level.
                 MaxLvData = Len;
@@ -116,7 +116,7 @@ public class Achieve_Item : MonoBehaviour
                     IdData = int.Parse(textData[5]);
                     CountData = int.Parse(textData[6]);
                     RewardCoinData = int.Parse(textData[7]);
-                    AcheiveIdData = textData[0];
+                    AchieveIdData = textData[0];
                     MaxLvData = Len;
                 }
             }
@@ -169,7 +169,7 @@ public class Achieve_Item : MonoBehaviour
         // The "#,###" format prints an empty string for 0 coins.
         GetGoldTxt.text = string.Format("{0:#,###}", RewardCoinData);
 
-        int clearData = PlayerPrefs.GetInt(string.Format("UserAchivement_{0}", AcheiveIdData), 0);
+        int clearData = PlayerPrefs.GetInt(string.Format("UserAchivement_{0}", AchieveIdData), 0);
         // AchieveBtn[0] is the claim button, greyed out by Disable until the target is reached;
         // AchieveBtn[1] marks the level as claimed.
         if (clearData == 0)
@@ -192,7 +192,7 @@ public class Achieve_Item : MonoBehaviour
     /// </summary>
     public void GetDown()
     {
-        int clearData = PlayerPrefs.GetInt(string.Format("UserAchivement_{0}", AcheiveIdData), 0);
+        int clearData = PlayerPrefs.GetInt(string.Format("UserAchivement_{0}", AchieveIdData), 0);
         float TypeCount = PlayerPrefs.GetInt(string.Format("UserAchivementTypeCount_{0}_{1}", TypeData, IdData), 0);
         if ((clearData == 0) && (TypeCount >= CountData))
             Touch.SetActive(true);
@@ -205,16 +205,16 @@ public class Achieve_Item : MonoBehaviour
     public void GetUp()
     {
         Touch.SetActive(false);
-        int clearData = PlayerPrefs.GetInt(string.Format("UserAchivement_{0}", AcheiveIdData), 0);
+        int clearData = PlayerPrefs.GetInt(string.Format("UserAchivement_{0}", AchieveIdData), 0);
         float TypeCount = PlayerPrefs.GetInt(string.Format("UserAchivementTypeCount_{0}_{1}", TypeData, IdData), 0);
         if ((clearData == 0) && (TypeCount >= CountData))
         {
             SoundMgr.Instance.AppPlaySound("coin");
-            DataMgr.Instance.SetAchivement(int.Parse(AcheiveIdData), int.Parse(GroupData), RewardCoinData);
+            DataMgr.Instance.SetAchivement(int.Parse(AchieveIdData), int.Parse(GroupData), RewardCoinData);
 
             LobbyUI.Instance.GoldUpdate();
-            TORREREN_AppHelper.Instance.FB_LogEvent("Click_achievement_reward", "AchievementID", AcheiveIdData);
-            TORREREN_AppHelper.Instance.FA_LogEvent("Click_achievement_reward", "AchievementID", AcheiveIdData);
+            TORREREN_AppHelper.Instance.FB_LogEvent("Click_achievement_reward", "AchievementID", AchieveIdData);
+            TORREREN_AppHelper.Instance.FA_LogEvent("Click_achievement_reward", "AchievementID", AchieveIdData);
 
             // Re-initialising moves the row on to the next unclaimed level of the group.
             AchieveItemInit();

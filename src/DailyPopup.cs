@@ -28,7 +28,7 @@ public class DailyPopup : MonoBehaviour
     private Image[] skinImage_;
     private DateTime connectDate_;
     private int ConnectDay_;
-    private int FristWeek;
+    private int FirstWeek;
     private int Halloween;
 
     public Dictionary<string, object> UserData = new Dictionary<string, object>();
@@ -59,7 +59,7 @@ public class DailyPopup : MonoBehaviour
         {
             PlayerPrefs.SetInt("FirstWeekRewrad", 1);
             ConnectDay_ = 1;
-            FristWeek = 0;
+            FirstWeek = 0;
 
             DateTime Date_AddServer = new DateTime(2018, 11, 10);
             DateTime SysDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
@@ -70,7 +70,7 @@ public class DailyPopup : MonoBehaviour
                 Halloween = 1;
             }
             
-            UserData.Add("FirstWeek", FristWeek);
+            UserData.Add("FirstWeek", FirstWeek);
             UserData.Add("Halloween", Halloween);
             UserData.Add("ConnectDay", ConnectDay_);
             UserData.Add("ConnectTime", connectDate_ );
@@ -80,7 +80,7 @@ public class DailyPopup : MonoBehaviour
         {
             // The save must contain all four keys with these exact types, or the casts throw.
             UserData = LoadBinaryData("ConnectSaveData") as Dictionary<string, object>;
-            FristWeek = (int)UserData["FirstWeek"];
+            FirstWeek = (int)UserData["FirstWeek"];
             Halloween = (int)UserData["Halloween"];
             connectDate_ = (DateTime)UserData["ConnectTime"];
             ConnectDay_ = (int)UserData["ConnectDay"];
@@ -117,7 +117,7 @@ public class DailyPopup : MonoBehaviour
         
         // In the first week, days 6 and 7 use the firstWeek_ slots instead of dayObject_[5] and
         // [6]. _day - 6 maps day 6 to slot 0 and day 7 to slot 1.
-        if(FristWeek == 0)
+        if(FirstWeek == 0)
         {
             dayObject_[5].SetActive(false);
             dayObject_[6].SetActive(false);
@@ -246,7 +246,7 @@ public class DailyPopup : MonoBehaviour
     /// </summary>
     public void OnClickOk()
     {
-        DailyReward(ConnectDay_, FristWeek);
+        DailyReward(ConnectDay_, FirstWeek);
 
         ConnectDay_ += 1;
         if((int)UserData["FirstWeek"] == 0)

@@ -114,16 +114,16 @@ public class TerrainManager : MonoBehaviour {
 		dicObjectItem_.Clear();
 		for (int i = 0; i < itemObj_.Length; ++i)
 		{
-			List<TerrainObject> terrainOBj = new List<TerrainObject>();
+			List<TerrainObject> terrainObj = new List<TerrainObject>();
 			for (int j = 0; j < maxItemCount_; j++)
 			{
 				// The index i becomes the dictionary key, so the order of itemObj_ must match the
 				// TerrainAttribute values that initDicObject looks up.
 				TerrainObject cObject = CreatePositionObject(itemObj_[i], itemParent_.transform, Vector3.zero).GetComponent<TerrainObject>();
 				cObject.InitObject(i);
-				terrainOBj.Add(cObject);
+				terrainObj.Add(cObject);
 			}
-			dicObjectItem_.Add(i, terrainOBj);
+			dicObjectItem_.Add(i, terrainObj);
 		}
 		//=============Items
 
@@ -404,8 +404,8 @@ public class TerrainManager : MonoBehaviour {
 	private void UpdateItem()
 	{
 		// Only BOOSTITEM is passed, but notes with line_ 0 are placed as BOOSTITEM_2 inside
-		// UpdateObejctList.
-		UpdateObejctList(visiblePosition_, TerrainObject.TerrainAttribute.BOOSTITEM);
+		// UpdateObjectList.
+		UpdateObjectList(visiblePosition_, TerrainObject.TerrainAttribute.BOOSTITEM);
 
 		disableDicObject(TerrainObject.TerrainAttribute.BOOSTITEM, currentDistance_);
 		disableDicObject(TerrainObject.TerrainAttribute.BOOSTITEM_2, currentDistance_);
@@ -467,7 +467,7 @@ public class TerrainManager : MonoBehaviour {
 	/// </summary>
 	/// <param name="_visibleList"></param>
 	/// <param name="_eType"></param>
-	private void UpdateObejctList(List<NOTEDATA> _visibleList, TerrainObject.TerrainAttribute _eType)
+	private void UpdateObjectList(List<NOTEDATA> _visibleList, TerrainObject.TerrainAttribute _eType)
 	{
 		int iListCount = 0;
 		for (int iCnt = 0; iCnt < _visibleList.Count; ++iCnt)
