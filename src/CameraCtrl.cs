@@ -10,7 +10,7 @@ public class CameraCtrl : MonoBehaviour {
     public float offsetZ = -30.0f;
     public float followSpeed = 1.0f;
     Vector3 cameraPosition;
-    Transform AT;
+    Transform PlayerTransform;
     Vector3 originPos;
     public static CameraCtrl Instance = null;
     public bool isShake;
@@ -24,14 +24,14 @@ public class CameraCtrl : MonoBehaviour {
     // Use this for initialization
     void Start () {
         // Player must be assigned in the inspector before Start runs.
-        AT = Player.transform;
+        PlayerTransform = Player.transform;
     }
 	
 	// Update is called once per frame
 	void LateUpdate () {
-        cameraPosition.x = AT.position.x + offsetX;
-        cameraPosition.y = AT.position.y + offsetY;
-        cameraPosition.z = AT.position.z + offsetZ;
+        cameraPosition.x = PlayerTransform.position.x + offsetX;
+        cameraPosition.y = PlayerTransform.position.y + offsetY;
+        cameraPosition.z = PlayerTransform.position.z + offsetZ;
 
         // While isShake stays true the one Shake coroutine moves the camera; it clears the flag
         // when it ends.

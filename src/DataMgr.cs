@@ -1427,9 +1427,9 @@ public class DataMgr : MonoBehaviour
   {
     int upgradeGuide = 0;
 
-    string timedata = UpgradeGuideData[string.Format("{0}", PlayerPrefs.GetInt("GameStage", 1))];
+    string guideData = UpgradeGuideData[string.Format("{0}", PlayerPrefs.GetInt("GameStage", 1))];
 
-    string[] arr_split = timedata.Split(',');
+    string[] arr_split = guideData.Split(',');
 
     int gunID = int.Parse(arr_split[0]);
 
@@ -1485,9 +1485,9 @@ public class DataMgr : MonoBehaviour
 
           WeaponGradeCost = GetWeaponCost(ownGunId, ownGunGrade + 1);
 
-          int upganr = UnityEngine.Random.Range(1, 3);
+          int upgradeRandom = UnityEngine.Random.Range(1, 3);
 
-          if (upganr > 1)
+          if (upgradeRandom > 1)
           {
             upgradeGuide = 2;
 

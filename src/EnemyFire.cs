@@ -169,23 +169,23 @@ public class EnemyFire : MonoBehaviour
     /// </summary>
     public Vector3 TargetAngle()
     {   
-        Vector3 artAngle;
+        Vector3 aimAngle;
 
         if (TargetPosPrev == TargetPos)
         {
-            artAngle = new Vector3(0, 0, GetAngle(this.gameObject.transform.position, TargetPos) - 90);
+            aimAngle = new Vector3(0, 0, GetAngle(this.gameObject.transform.position, TargetPos) - 90);
         }
         else 
         {
             // Random.Range with int arguments excludes the upper bound, so 0 to 5 covers all six
             // offsets.
-            artAngle = new Vector3(0, 0, GetAngle(this.gameObject.transform.position, TargetPos) - TargetAngleRnd[Random.Range(0, 6)]);
+            aimAngle = new Vector3(0, 0, GetAngle(this.gameObject.transform.position, TargetPos) - TargetAngleRnd[Random.Range(0, 6)]);
         }
 
         // Stored after the comparison so the next shot compares against this frame's position.
         TargetPosPrev = TargetPos;
         
-        return artAngle;
+        return aimAngle;
     }
 
     private void FireType(int idx)
@@ -230,25 +230,25 @@ public class EnemyFire : MonoBehaviour
                         {
                             SoundMgr.Instance.ZomAttackPlaySound(1);
 
-                            Vector3 artAngle = new Vector3(0, 0, GetAngle(this.gameObject.transform.position, TargetPos) - 90);
+                            Vector3 aimAngle = new Vector3(0, 0, GetAngle(this.gameObject.transform.position, TargetPos) - 90);
                             // Left and right bullets fan 30 degrees either side of the direct aim.
-                            Vector3 artAngleLeft = new Vector3(0, 0, artAngle.z + 30);
-                            Vector3 artAngleRight = new Vector3(0, 0, artAngle.z - 30);
+                            Vector3 aimAngleLeft = new Vector3(0, 0, aimAngle.z + 30);
+                            Vector3 aimAngleRight = new Vector3(0, 0, aimAngle.z - 30);
 
                             BulletArray[BulletGroup[j]] = MPool.NewItem();
                             BulletArray[BulletGroup[j]].GetComponent<EnemyBulletMove>().attack_damage = EnemyObj.transform.parent.GetComponent<EnemyZombieGun>().attack_damage;
 
                             if(j == 0)
                             {
-                                BulletLocation.transform.eulerAngles = artAngle;
+                                BulletLocation.transform.eulerAngles = aimAngle;
                             }
                             else if(j == 1)
                             {
-                                BulletLocation.transform.eulerAngles = artAngleLeft;
+                                BulletLocation.transform.eulerAngles = aimAngleLeft;
                             }
                             else if(j == 2)
                             {
-                                BulletLocation.transform.eulerAngles = artAngleRight;
+                                BulletLocation.transform.eulerAngles = aimAngleRight;
                             }
 
                             BulletArray[BulletGroup[j]].transform.position = BulletLocation.transform.position;
