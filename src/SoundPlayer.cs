@@ -40,10 +40,10 @@ public class SoundPlayer : MonoBehaviour {
 		{
 			// The fade ratio runs from 1 at SetStop down to 0 after s_SOUNDSTOP_INTERVAL. For
 			// example, 0.05s left of 0.1 gives 0.5, so the volume is 0.3.
-			float fBGMVol = (this._StopCompleteTime - Time.realtimeSinceStartup) / s_SOUNDSTOP_INTERVAL;
+			float fFadeRatio = (this._StopCompleteTime - Time.realtimeSinceStartup) / s_SOUNDSTOP_INTERVAL;
 
-			_Audio.volume = fBGMVol * s_EFFECTSOUND_VOL;
-			if (0f >= fBGMVol)
+			_Audio.volume = fFadeRatio * s_EFFECTSOUND_VOL;
+			if (0f >= fFadeRatio)
 			{
 				_Audio.Stop ();
 			}

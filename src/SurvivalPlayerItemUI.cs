@@ -183,9 +183,9 @@ public class SurvivalPlayerItemUI : MonoBehaviour
 	{
 		// No lower bound check; callers are expected to have checked the count is above 0, as
 		// BombFire does.
-		int state = DataUserInfoMgr.Instance.UserSubWeaponCntList[string.Format("{0}", DataUserInfoMgr.Instance.UserSubWeaponId)] - 1;
+		int count = DataUserInfoMgr.Instance.UserSubWeaponCntList[string.Format("{0}", DataUserInfoMgr.Instance.UserSubWeaponId)] - 1;
 		DataUserInfoMgr.Instance.UserSubWeaponCntList[string.Format("{0}", DataUserInfoMgr.Instance.UserSubWeaponId)] = DataUserInfoMgr.Instance.UserSubWeaponCntList[string.Format("{0}", DataUserInfoMgr.Instance.UserSubWeaponId)] - 1;
-		Txt_BombCnt.text = string.Format("{0}", state);
+		Txt_BombCnt.text = string.Format("{0}", count);
 	}
 
 	#region == 체력 경고
