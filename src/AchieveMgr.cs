@@ -39,7 +39,7 @@ public class AchieveMgr : MonoBehaviour {
             ArrayListObj = new GameObject[Count];
             for (int i = 0; i < Count; ++i)
             {
-                clone = Instantiate(list) as GameObject;
+                clone = Instantiate(list);
                 clone.transform.parent = Scroll_Item.content;
                 clone.transform.localScale = new Vector3(1f, 1f, 1f);
                 ArrayListObj[i] = clone;

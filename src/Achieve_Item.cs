@@ -163,7 +163,7 @@ public class Achieve_Item : MonoBehaviour
 
         // Progress is rounded down to whole percent, e.g. 7/30 gives floor(23.33) = 23, so the
         // fill is 0.23. A count of 0 gives an infinite or NaN fill.
-        float fill = Mathf.Floor((float)TypeCount / CountData * 100) * 0.01f;
+        float fill = Mathf.Floor(TypeCount / CountData * 100) * 0.01f;
         Gauge.GetComponent<Image>().fillAmount = fill;
 
         // The "#,###" format prints an empty string for 0 coins.
@@ -175,7 +175,7 @@ public class Achieve_Item : MonoBehaviour
         if (clearData == 0)
         {
             AchieveBtn[0].SetActive(true);
-            if ((float)TypeCount >= CountData)
+            if (TypeCount >= CountData)
                 Disable.SetActive(false);
             else
                 Disable.SetActive(true);

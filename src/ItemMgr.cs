@@ -72,8 +72,8 @@ public class ItemMgr : MonoBehaviour
                         CurHPItem.itemID = DataUserInfoMgr.Instance.UserSubWeaponId;
                         // The weapon id doubles as the sprite index, so both sprite arrays need an
                         // entry for every id.
-                        CurHPItem.imgSprite.sprite = imgSprite[(int)DataUserInfoMgr.Instance.UserSubWeaponId];
-                        CurHPNotice.SetSpriteItem(imgNotiSprite[(int)DataUserInfoMgr.Instance.UserSubWeaponId]);
+                        CurHPItem.imgSprite.sprite = imgSprite[DataUserInfoMgr.Instance.UserSubWeaponId];
+                        CurHPNotice.SetSpriteItem(imgNotiSprite[DataUserInfoMgr.Instance.UserSubWeaponId]);
                     }
 
                     CurHPItem.gameObject.SetActive(true);

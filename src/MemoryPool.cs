@@ -21,7 +21,7 @@ public class MemoryPool
 		{
 			Item item = new Item();
 			item.active = false;
-			item.gameObject = Object.Instantiate(original) as GameObject;
+			item.gameObject = Object.Instantiate(original);
 			item.gameObject.SetActive(false);
 			table.Add(item);
 		}

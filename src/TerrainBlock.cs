@@ -83,8 +83,8 @@ public class TerrainBlock : MonoBehaviour {
 	{
 		// The integer Random.Range excludes its maximum, so the length factor is 10 to 20.
 		int iRandomValue = Random.Range(10, 21);
-		sizeBlock_[0].transform.localScale = new Vector3(sizeBlock_[0].transform.localScale.x, sizeBlock_[0].transform.localScale.y, (float)iRandomValue);
-		sizeBlock_[1].transform.localPosition = new Vector3(sizeBlock_[1].transform.localPosition.x, sizeBlock_[1].transform.localPosition.y, (float)(iRandomValue * 10 + 1));
+		sizeBlock_[0].transform.localScale = new Vector3(sizeBlock_[0].transform.localScale.x, sizeBlock_[0].transform.localScale.y, iRandomValue);
+		sizeBlock_[1].transform.localPosition = new Vector3(sizeBlock_[1].transform.localPosition.x, sizeBlock_[1].transform.localPosition.y, iRandomValue * 10 + 1);
 		// Worked example: a factor of 15 gives a scale of 15, the end piece at z 151, a distance
 		// of 152 and the obstacle at z 150.
 		objectDistance_ = 2 + (iRandomValue * 10);

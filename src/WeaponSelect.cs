@@ -197,7 +197,7 @@ public class WeaponSelect : MonoBehaviour
             nownearIdx = index + 1;
 
             var scrollCount = 15;
-            if ((int)DataUserInfoMgr.Instance.UserWeaponList["18"] == 1)
+            if (DataUserInfoMgr.Instance.UserWeaponList["18"] == 1)
             {
                 scrollCount = 16;
             }
