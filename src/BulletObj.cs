@@ -20,8 +20,7 @@ public class BulletObj : MonoBehaviour
         bulletSpeed_ = 0.6f;
         fire_ = false;
 
-        // Vector3.zero times anything is still zero, so this puts the bullet at the local origin.
-        transform.localPosition = Vector3.zero * 1000f;
+        transform.localPosition = Vector3.zero;
         gameObject.SetActive(false);
     }
 
