@@ -375,11 +375,9 @@ public class DailyPopup : MonoBehaviour
 
     private void SaveBinaryFile(string _filePath, object _dataObj)
     {
-        string _filename = string.Empty;
-
         // The save file lives in persistentDataPath as "<name>.bytes" and is overwritten on every
         // save.
-        _filename = string.Format("{0}/{1}.bytes", Application.persistentDataPath, _filePath);
+        string _filename = string.Format("{0}/{1}.bytes", Application.persistentDataPath, _filePath);
 
         BinaryFormatter bf = new BinaryFormatter();
         FileStream file = File.Create(_filename);
@@ -390,9 +388,7 @@ public class DailyPopup : MonoBehaviour
     private object LoadBinaryData(string _path)
     {
         object _data = null;
-        string _filePath = string.Empty;
-
-        _filePath = string.Format("{0}/{1}.bytes", Application.persistentDataPath, _path);
+        string _filePath = string.Format("{0}/{1}.bytes", Application.persistentDataPath, _path);
 
         if (!string.IsNullOrEmpty(_filePath) && File.Exists(_filePath))
         {

@@ -767,7 +767,7 @@ public class DataMgr : MonoBehaviour
 
   public void SetAchievementData()
   {
-    List<string> temp_data = new List<string>();
+    List<string> temp_data;
 
     for (int a = 0; a < data_achievement.Count; a++)
     {
@@ -798,7 +798,7 @@ public class DataMgr : MonoBehaviour
 
   public void SetShopData()
   {
-    List<string> temp_data = new List<string>();
+    List<string> temp_data;
 
     for (int a = 0; a < data_shop.Count; a++)
     {
@@ -1403,9 +1403,7 @@ public class DataMgr : MonoBehaviour
     {
       if (DataUserInfoMgr.Instance.UserWeaponList[string.Format("{0}", data_weapon[b]["gun_id"])] == 0)
       {
-        Dictionary<string, int> WeaponGradeCost = new Dictionary<string, int>();
-
-        WeaponGradeCost = GetWeaponCost((int)data_weapon[b]["gun_id"], 1);
+        Dictionary<string, int> WeaponGradeCost = GetWeaponCost((int)data_weapon[b]["gun_id"], 1);
 
         if (WeaponGradeCost["type"] == 2)
         {
@@ -1457,9 +1455,7 @@ public class DataMgr : MonoBehaviour
 
     if (dataCheck == true)
     {
-      Dictionary<string, int> WeaponGradeCost = new Dictionary<string, int>();
-
-      WeaponGradeCost = GetWeaponCost(ownGunId + 1, 1);
+      Dictionary<string, int> WeaponGradeCost = GetWeaponCost(ownGunId + 1, 1);
 
       if (WeaponGradeCost["cost"] > ownGold)
       {
@@ -1481,9 +1477,7 @@ public class DataMgr : MonoBehaviour
 
         if (dataCheck == true)
         {
-          Dictionary<string, int> WeaponGradeCost = new Dictionary<string, int>();
-
-          WeaponGradeCost = GetWeaponCost(ownGunId, ownGunGrade + 1);
+          Dictionary<string, int> WeaponGradeCost = GetWeaponCost(ownGunId, ownGunGrade + 1);
 
           int upgradeRandom = UnityEngine.Random.Range(1, 3);
 

@@ -57,8 +57,7 @@ public class SurvivalMgr : MonoBehaviour
     /// <summary> Function : 게임 시작버튼 클릭 UI</summary>
     public void StageStart()
 	{
-		int level = 1;
-		level = PlayerPrefs.GetInt("GameStage", 1);
+		int level = PlayerPrefs.GetInt("GameStage", 1);
 
 		// Only stages above 5 count toward AdsPlayCount; stage 5 and below never increment it.
 		if (level > 5)

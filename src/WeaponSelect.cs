@@ -87,7 +87,7 @@ public class WeaponSelect : MonoBehaviour
         // 스크롤 시작
         if (isScroll)
         {
-            var index = GetIndex_NowWeapon();
+            GetIndex_NowWeapon();
         }
 
         if (!isScroll)
