@@ -177,9 +177,9 @@ public class EnemyFire : MonoBehaviour
         }
         else 
         {
-            // Random.Range with int arguments excludes the upper bound, so 0 to 5 covers all six
-            // offsets.
-            aimAngle = new Vector3(0, 0, GetAngle(this.gameObject.transform.position, TargetPos) - TargetAngleRnd[Random.Range(0, 6)]);
+            // Random.Range with int arguments excludes the upper bound, so every offset can be
+            // picked.
+            aimAngle = new Vector3(0, 0, GetAngle(this.gameObject.transform.position, TargetPos) - TargetAngleRnd[Random.Range(0, TargetAngleRnd.Count)]);
         }
 
         // Stored after the comparison so the next shot compares against this frame's position.
