@@ -203,7 +203,7 @@ public class GameTests : HostTest
         Play();
         Run("frames 30");
         GameObject z = Alive(0)[0];
-        Run("contact " + Ref(z) + " GuidedBomb stay", "frames 60", "contact " + Ref(z) + " GuidedBomb stay", "frames 600");
+        Run("contact " + Ref(z) + " GuidedBomb stay", "frames 60", "contact " + Ref(z) + " GuidedBomb stay", "frames 900");  // the slowest walker from the farthest zone
         Assert.True(Vector3.Distance(z.transform.position, new Vector3(3, 0, 0)) < 0.1f);
         Run("contact " + Ref(z) + " GuidedBomb exit", "frames 600");
         Assert.True(Vector3.Distance(z.transform.position, Vector3.zero) < 0.1f);  // back on the player
