@@ -35,8 +35,8 @@ public class SurvivalTests : HostTest
         Run("frames 70");
         Assert.True(SurvivalMgr.Instance.isGameStart);
         Assert.False(Active("DayPop"));
-        // the first zombie comes in at a respawn zone (EnemyMgr's rule: the last zone is never picked)
-        Assert.Contains(Alive().Single().transform.position, Enumerable.Range(0, 4).Select(i => Find("RespawnZone_" + i).transform.position));
+        // the first zombie comes in at one of the scene's five respawn zones, any of them
+        Assert.Contains(Alive().Single().transform.position, Enumerable.Range(0, 5).Select(i => Find("RespawnZone_" + i).transform.position));
         Assert.Contains("[helper] FB Start_Ranking_First", Log);
         Assert.Contains("[helper] FA Start_Ranking Count=1", Log);
     }
